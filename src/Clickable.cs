@@ -1,0 +1,9 @@
+/*
+ * A UnityEngine.UI Graphic subclass that overrides nothing and adds no behaviour.
+ */
+using UnityEngine;
+using UnityEngine.UI;
+
+public class Clickable : Graphic
+{
+}

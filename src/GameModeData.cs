@@ -1,0 +1,14 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[System.Serializable]
+public class GameModeData
+{
+	public GameObject go;
+	
+	public Text highScoreLabel;
+	
+	public GameType gameType;
+	
+	public LaneType laneType;
+}

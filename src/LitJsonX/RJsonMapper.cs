@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace LitJsonX
+{
+	public static class RJsonMapper
+	{
+		public static T ToObject<T>(string json)
+		{
+			return JsonMapper.ToObject<T>(Web.ConvertToDotNet(json));
+			
+		}
+	}
+}

@@ -1,0 +1,18 @@
+using UnityEngine;
+using UnityEngine.Sprites;
+
+namespace UnityEngine.UI
+{
+    public class Empty4Raycast : MaskableGraphic
+    {      
+		protected Empty4Raycast()
+        {
+            useLegacyMeshGeneration = false;
+        }
+
+        protected override void OnPopulateMesh(VertexHelper toFill)
+        {
+			toFill.Clear();
+        }
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class test3 : MonoBehaviour {
+	
+
+	void Start () {
+        StaticBatchingUtility.Combine(gameObject);
+	}
+}
