@@ -9,6 +9,7 @@ public enum ABLevelItemState{
 	NeedLoad = 1,
 	NeedRelease = 2,
 	NeedUpdate = 3,
+	Loading = 4,
 }
 
 public enum AccelerationMode{

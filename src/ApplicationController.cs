@@ -8,10 +8,8 @@
  */
 using UnityEngine;
 using System.Collections.Generic;
-using UnityEngine.SocialPlatforms.GameCenter;
 using UnityEngine.UI;
 using UnityEngine.Events; 
-using UnityEngine.SceneManagement;
 using UnityEngine.iOS;
 
 public class ApplicationController : MonoBehaviour

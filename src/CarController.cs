@@ -819,7 +819,7 @@ public class CarController : MonoBehaviour {
 				checkRoadCollission();
 				soundController.setCarEngineSoundPitch(((currentRPM / maxRPM) + 1f) + cachedCarData.enginePitchModifier);
 				handleSkid();
-				if(ApplicationController.gameType == GameType.CHASE && ApplicationController.laneType == LaneType.TWOLANES) {
+				if(ApplicationController.gameType == GameType.CLASSIC && ApplicationController.laneType == LaneType.TWOLANES) {
 					if(carTransform.position.x < -0.5f) {
 						GameController.currentOppositeLaneDuration += Time.deltaTime;
 						GameController.finalWrongLaneDuration += Time.deltaTime;

@@ -174,7 +174,7 @@ public class DataController : MonoBehaviour
     {
         get
         {
-            return (AccelerationMode)PlayerPrefs.GetInt("accelerationMode", (int)AccelerationMode.IncreaseSpeed);
+            return (AccelerationMode)PlayerPrefs.GetInt("accelerationMode", (int)AccelerationMode.AUTO);
         }
         set
         {
@@ -191,7 +191,7 @@ public class DataController : MonoBehaviour
     {
         get
         {
-            return (CameraMode)PlayerPrefs.GetInt("cameraMode", (int)CameraMode.Close);
+            return (CameraMode)PlayerPrefs.GetInt("cameraMode", (int)CameraMode.BACK);
         }
         set
         {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UnityEngine.SocialPlatforms;
 
 public class GameController : MonoBehaviour {
     const float nearPassMaximumDuration = 4.0f;
@@ -94,7 +93,7 @@ public class GameController : MonoBehaviour {
             Time.timeScale = 0;
             FreeModeSettingsController.display();
         }
-        else if ((InputController.instance.controlMode == ControlMode.ACCELEROMETER) && DataController.instance.shouldDisplayTutorialForControls)
+        else if ((InputController.instance.controlMode == ControlMode.GYRO) && DataController.instance.shouldDisplayTutorialForControls)
         {
             Time.timeScale = 0;
             TutorialController.displayControls();

@@ -300,6 +300,12 @@ public class InGameController : MonoBehaviour
 		
 	}
 
+	public void disableNotification (NotificationWidget widget)
+	{
+		widget.notificationLabel.enabled = false;
+		widget.notificationBG.enabled = false;
+	}
+
 	private void extraTimeStarted ()
 	{
 		isTimeIncreasing = true;

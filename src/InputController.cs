@@ -279,7 +279,7 @@ public class InputController : MonoBehaviour {
 			} else {
 				isBrakePressed = false;
 			}
-		} else if (this.controlMode == ControlMode.ACCELEROMETER) {
+		} else if (this.controlMode == ControlMode.GYRO) {
 			steeringAngle = Mathf.Clamp(Input.acceleration.x * this.sensitivity, -1f, 1f);
 			if (this.accelerationMode == AccelerationMode.AUTO) {
 				isGasPressed = true;

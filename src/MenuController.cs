@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine.UI;
-using RiseSdkTools;
 
 public class MenuController : MonoBehaviour {
 
@@ -477,6 +476,8 @@ public class MenuController : MonoBehaviour {
 		menuState = MenuState.PLAYNOWSCREEN;
 
 		if (DataController.instance.launchCount > 1) {
+			checkIfDailyBonusShouldBeDisplayed();
+			checkIfReviewShouldBeAsked();
 		}
 		
 		displayActiveScreen();

@@ -103,6 +103,8 @@ public class OnlineSettings : MonoBehaviour
     // Use this for initialization
     void Start () 
 	{
+        InitAllGoodsId();
+
 		if (settingsReady != null)
 			settingsReady();
 

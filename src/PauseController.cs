@@ -1,7 +1,7 @@
 /*
  * Shows the pause panel with the run's results so far: score, distance in kilometres, near passes,
  * and seconds spent at high speed and in the wrong lane. display closes the banner, sets the
- * static isOpen flag, and hides the wrong-lane row when the lane type is LEFT; hide clears the
+ * static isOpen flag, and hides the wrong-lane row when the lane type is ONE_WAY; hide clears the
  * flag and the panel.
  */
 using UnityEngine;
@@ -42,7 +42,7 @@ public class PauseController : MonoBehaviour
 	{
         RiseSdk.Instance.CloseBanner();
         isOpen = true;
-		if (ApplicationController.laneType == ApplicationController.Lane.LEFT)
+		if (ApplicationController.laneType == LaneType.ONE_WAY)
 		{
             wrongLaneRowGO.SetActive(false);
 		}

@@ -30,6 +30,12 @@ public class SharedMenusController : MonoBehaviour {
 
     public void buttonStoreClicked() {
         MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
+
+        if (StoreController.isOpen) {
+            StoreController.instance.hide();
+        } else {
+            StoreController.instance.display();
+        }
     }
 
     public void display() {

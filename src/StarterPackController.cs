@@ -97,8 +97,8 @@ public class StarterPackController : MonoBehaviour {
 
     private void updateValues() {
         if (OnlineSettings.instance.settings.starterPack != null) {
-            coinLabel.text = string.Format("ScriptLocalization.bonus_coin", OnlineSettings.instance.settings.starterPack.coins.ToString("N0"));
-            ticketLabel.text = string.Format("ScriptLocalization.bonus_ticket", OnlineSettings.instance.settings.starterPack.tickets);
+            coinLabel.text = string.Format(ScriptLocalization.bonus_coin, OnlineSettings.instance.settings.starterPack.coins.ToString("N0"));
+            ticketLabel.text = string.Format(ScriptLocalization.bonus_ticket, OnlineSettings.instance.settings.starterPack.tickets);
             oldPriceLabel.text = OnlineSettings.instance.settings.starterPack.currency + Mathf.RoundToInt((float)OnlineSettings.instance.settings.starterPack.price * 2f).ToString("N0");
             priceLabel.text = OnlineSettings.instance.settings.starterPack.currency + OnlineSettings.instance.settings.starterPack.price.ToString("N0");
 

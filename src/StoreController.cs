@@ -310,6 +310,19 @@ public class StoreController : MonoBehaviour {
     }
 
     public void tabFreeClicked() {
+        if (!freeTabGO.activeSelf)
+        {
+            MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
+
+            freeTabGO.SetActive(true);
+            paidTabGO.SetActive(false);
+            freeTabButtonHighlight.enabled = true;
+            freeTabButtonLabel.color = Color.white;
+            paidTabButtonLabel.color = new Color(0.67f, 0.67f, 0.67f, 1f);
+            paidTabButtonHighlight.enabled = false;
+
+            updateOffers();
+        }
     }
 
     public void tabPaidClicked()

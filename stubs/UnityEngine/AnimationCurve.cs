@@ -1,0 +1,176 @@
+// Stand-in for the Unity engine: Keyframe and AnimationCurve with Hermite evaluation.
+using System;
+
+namespace UnityEngine
+{
+    [Serializable]
+    public struct Keyframe
+    {
+        private float m_Time;
+        private float m_Value;
+        private float m_InTangent;
+        private float m_OutTangent;
+
+        public Keyframe(float time, float value)
+        {
+            m_Time = time;
+            m_Value = value;
+            m_InTangent = 0f;
+            m_OutTangent = 0f;
+        }
+
+        public Keyframe(float time, float value, float inTangent, float outTangent)
+        {
+            m_Time = time;
+            m_Value = value;
+            m_InTangent = inTangent;
+            m_OutTangent = outTangent;
+        }
+
+        public float time { get => m_Time; set => m_Time = value; }
+        public float value { get => m_Value; set => m_Value = value; }
+        public float inTangent { get => m_InTangent; set => m_InTangent = value; }
+        public float outTangent { get => m_OutTangent; set => m_OutTangent = value; }
+    }
+
+    [Serializable]
+    public class AnimationCurve
+    {
+        // Public backing field so reflection-based field copying carries the keys.
+        public Keyframe[] m_Keys;
+
+        public AnimationCurve()
+        {
+            m_Keys = new Keyframe[0];
+        }
+
+        public AnimationCurve(params Keyframe[] keys)
+        {
+            this.keys = keys;
+        }
+
+        public Keyframe[] keys
+        {
+            get => m_Keys == null ? new Keyframe[0] : (Keyframe[])m_Keys.Clone();
+            set
+            {
+                Keyframe[] copy = value == null ? new Keyframe[0] : (Keyframe[])value.Clone();
+                // Stable sort by time.
+                for (int i = 1; i < copy.Length; i++)
+                {
+                    Keyframe k = copy[i];
+                    int j = i - 1;
+                    while (j >= 0 && copy[j].time > k.time)
+                    {
+                        copy[j + 1] = copy[j];
+                        j--;
+                    }
+                    copy[j + 1] = k;
+                }
+                m_Keys = copy;
+            }
+        }
+
+        public int length => m_Keys == null ? 0 : m_Keys.Length;
+
+        public Keyframe this[int index] => m_Keys[index];
+
+        // Inserts a key with a smooth tangent; returns its index, or -1 if a key already sits at that time.
+        public int AddKey(float time, float value)
+        {
+            Keyframe[] old = m_Keys ?? new Keyframe[0];
+            int index = 0;
+            while (index < old.Length && old[index].time < time)
+            {
+                index++;
+            }
+            if (index < old.Length && old[index].time == time)
+            {
+                return -1;
+            }
+            float tangent = 0f;
+            bool hasPrev = index > 0, hasNext = index < old.Length;
+            if (hasPrev && hasNext)
+            {
+                tangent = (old[index].value - old[index - 1].value) / (old[index].time - old[index - 1].time);
+            }
+            else if (hasPrev)
+            {
+                tangent = (value - old[index - 1].value) / (time - old[index - 1].time);
+            }
+            else if (hasNext)
+            {
+                tangent = (old[index].value - value) / (old[index].time - time);
+            }
+            Keyframe[] next = new Keyframe[old.Length + 1];
+            Array.Copy(old, 0, next, 0, index);
+            next[index] = new Keyframe(time, value, tangent, tangent);
+            Array.Copy(old, index, next, index + 1, old.Length - index);
+            m_Keys = next;
+            return index;
+        }
+
+        public float Evaluate(float time)
+        {
+            Keyframe[] k = m_Keys;
+            if (k == null || k.Length == 0)
+            {
+                return 0f;
+            }
+            if (k.Length == 1 || time <= k[0].time)
+            {
+                return k[0].value;
+            }
+            int last = k.Length - 1;
+            if (time >= k[last].time)
+            {
+                return k[last].value;
+            }
+            int i = 0;
+            while (i < last - 1 && time >= k[i + 1].time)
+            {
+                i++;
+            }
+            Keyframe a = k[i], b = k[i + 1];
+            float dt = b.time - a.time;
+            if (dt <= 0f)
+            {
+                return b.value;
+            }
+            if (float.IsInfinity(a.outTangent) || float.IsInfinity(b.inTangent))
+            {
+                return a.value;
+            }
+            float t = (time - a.time) / dt;
+            float t2 = t * t, t3 = t2 * t;
+            float h00 = 2f * t3 - 3f * t2 + 1f;
+            float h10 = t3 - 2f * t2 + t;
+            float h01 = -2f * t3 + 3f * t2;
+            float h11 = t3 - t2;
+            return h00 * a.value + h10 * a.outTangent * dt + h01 * b.value + h11 * b.inTangent * dt;
+        }
+
+        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd)
+            {
+                return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            }
+            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
+            return new AnimationCurve(
+                new Keyframe(timeStart, valueStart, slope, slope),
+                new Keyframe(timeEnd, valueEnd, slope, slope));
+        }
+
+        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
+        {
+            if (timeStart == timeEnd)
+            {
+                return new AnimationCurve(new Keyframe(timeStart, valueStart));
+            }
+            return new AnimationCurve(
+                new Keyframe(timeStart, valueStart, 0f, 0f),
+                new Keyframe(timeEnd, valueEnd, 0f, 0f));
+        }
+    }
+}
