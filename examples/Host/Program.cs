@@ -7,10 +7,14 @@ namespace GameHost
 {
     public static class Program
     {
-        // Forgets all state, registers the scenes and assets, loads "mainmenu" and runs its first frame.
+        // Forgets all state, registers the project's layers, the scenes and the assets, loads "mainmenu" and runs its first frame.
         public static void Start()
         {
             Engine.Reset();
+            foreach (string layer in new[] { "AI_BACK", "AI_FRONT", "AI_LEFT", "AI_RIGHT", "EXTRA_TIME", "Tiles", "PLAYER" })
+            {
+                LayerMask.AddLayer(layer);
+            }
             Prefabs.Register();
             Engine.RegisterScene("mainmenu", MainMenuScene.Build);
             Engine.RegisterScene("game", GameScene.Build);

@@ -232,6 +232,7 @@ namespace UnityEngine
                 string scene = pendingScene;
                 pendingScene = null;
                 LoadScene(scene);
+                ProcessDestroyQueue();
             }
         }
 
