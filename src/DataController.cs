@@ -1001,6 +1001,7 @@ public class DataController : MonoBehaviour
         this.offerPlusOneCompleted = offerPlusOneCompleted;
 
         _coins = -1;
+        _tickets = -1;
         _sfxVolume = 1.0f;
         _musicVolume = 1.0f;
 

@@ -1,7 +1,7 @@
 /*
  * Loops a fixed row of items over a longer list under a scrolling content. The items are its children,
  * itemSize apart along x. Each frame, an item that has scrolled more than half the row away from the
- * row's centre moves to the other end, as long as the entry it would show lies within 0..maxIndex,
+ * row's centre moves to the other end, as long as the entry it would show lies below maxIndex,
  * and onInitializeItem is told which entry it now shows.
  */
 using UnityEngine;
@@ -41,7 +41,7 @@ public class GridAndLoop : MonoBehaviour
 			}
 
 			int realIndex = Mathf.RoundToInt((position.x + shift) / itemSize);
-			if (realIndex < 0 || realIndex > maxIndex)
+			if (realIndex < 0 || realIndex >= maxIndex)
 			{
 				continue;
 			}

@@ -51,11 +51,6 @@ namespace GameHost
             Make.Label("label", garageUI.containerGO, "SELECT CAR");
             menu.garageController = garageUI;
 
-            newAbCarMag abMag = Make.Script<newAbCarMag>(canvas);
-            abMag.abCarimg = Make.Hidden(Make.Obj("abCarimg", abMag.gameObject));
-            abMag.abCarimg.AddComponent<RawImage>();
-            abMag.levels = new List<LevelData> { new LevelData { id = "cityday", SubVersion = string.Empty, Subpkg = string.Empty, sceneBg = string.Empty, isUnlocked = true, isReleased = true, isDownloaded = true } };
-
             LevelMenu(canvas);
             ModeSelect(canvas);
             DailyBonus(canvas);
@@ -104,6 +99,11 @@ namespace GameHost
             carSelect.Decals_cartexture = new Texture[] { new Texture2D(256, 256), new Texture2D(256, 256) };
 
             root.AddComponent<OnlineSettings>().settings = Data.Settings();
+
+            newAbCarMag abMag = root.AddComponent<newAbCarMag>();
+            abMag.abCarimg = Make.Hidden(Make.Obj("abCarimg", root));
+            abMag.abCarimg.AddComponent<RawImage>();
+            abMag.levels = new List<LevelData> { new LevelData { id = "cityday", SubVersion = string.Empty, Subpkg = string.Empty, sceneBg = string.Empty, isUnlocked = true, isReleased = true, isDownloaded = true } };
 
             MenuSoundController sound = root.AddComponent<MenuSoundController>();
             sound.pool = Data.Pools();

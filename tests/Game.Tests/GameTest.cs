@@ -48,12 +48,17 @@ namespace Game.Tests
             }
         }
 
-        // A new run of the program: the game's static state as at its first load, then the host's start.
-        protected void Restart()
+        // A new run of the program: the game's static state as at its first load, then the host's start;
+        // beforeStart runs between the two.
+        protected void Restart(Action beforeStart = null)
         {
             foreach (KeyValuePair<FieldInfo, object> entry in initialStatics)
             {
                 entry.Key.SetValue(null, entry.Value);
+            }
+            if (beforeStart != null)
+            {
+                beforeStart();
             }
             Program.Start();
         }
