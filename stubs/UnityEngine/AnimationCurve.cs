@@ -71,45 +71,6 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys == null ? 0 : m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
-
-        // Inserts a key with a smooth tangent; returns its index, or -1 if a key already sits at that time.
-        public int AddKey(float time, float value)
-        {
-            Keyframe[] old = m_Keys ?? new Keyframe[0];
-            int index = 0;
-            while (index < old.Length && old[index].time < time)
-            {
-                index++;
-            }
-            if (index < old.Length && old[index].time == time)
-            {
-                return -1;
-            }
-            float tangent = 0f;
-            bool hasPrev = index > 0, hasNext = index < old.Length;
-            if (hasPrev && hasNext)
-            {
-                tangent = (old[index].value - old[index - 1].value) / (old[index].time - old[index - 1].time);
-            }
-            else if (hasPrev)
-            {
-                tangent = (value - old[index - 1].value) / (time - old[index - 1].time);
-            }
-            else if (hasNext)
-            {
-                tangent = (old[index].value - value) / (old[index].time - time);
-            }
-            Keyframe[] next = new Keyframe[old.Length + 1];
-            Array.Copy(old, 0, next, 0, index);
-            next[index] = new Keyframe(time, value, tangent, tangent);
-            Array.Copy(old, index, next, index + 1, old.Length - index);
-            m_Keys = next;
-            return index;
-        }
-
         public float Evaluate(float time)
         {
             Keyframe[] k = m_Keys;

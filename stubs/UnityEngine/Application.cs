@@ -56,11 +56,6 @@ namespace UnityEngine
             get { return Engine.loadedSceneIndex; }
         }
 
-        public static string loadedLevelName
-        {
-            get { return Engine.loadedScene; }
-        }
-
         public static void LoadLevel(string name)
         {
             Engine.RequestLoad(name);

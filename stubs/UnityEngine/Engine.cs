@@ -254,7 +254,7 @@ namespace UnityEngine
             Broadcast("OnApplicationPause", false);
         }
 
-        public static void Broadcast(string message, object value)
+        private static void Broadcast(string message, object value)
         {
             foreach (GameObject go in SceneObjects().ToArray())
             {
@@ -302,15 +302,9 @@ namespace UnityEngine
             }
         }
 
-        public static string PathOf(Transform t)
+        internal static string PathOf(Transform t)
         {
             return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-        }
-
-        // Finds an active object by name, or by a path ending in that name.
-        public static GameObject Find(string name)
-        {
-            return GameObject.Find(name);
         }
 
         internal static void AddLog(string line, bool isError)

@@ -109,11 +109,6 @@ namespace UnityEngine
             return new Vector3(Divide(p.x, localScaleValue.x), Divide(p.y, localScaleValue.y), Divide(p.z, localScaleValue.z));
         }
 
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
         private static float Divide(float a, float b)
         {
             return b == 0f ? 0f : a / b;
@@ -193,11 +188,6 @@ namespace UnityEngine
                 parentTransform.children.Remove(this);
                 parentTransform.children.Insert(0, this);
             }
-        }
-
-        public int GetSiblingIndex()
-        {
-            return parentTransform == null ? 0 : parentTransform.children.IndexOf(this);
         }
 
         public void Rotate(Vector3 eulers)

@@ -162,7 +162,7 @@ namespace Game.Tests
             Assert.InRange(t.eulerAngles.x, 11f, 13f);
             float yaw = t.eulerAngles.y;
             Do("wait 2");
-            Assert.Equal(6f, Mathf.DeltaAngle(yaw, t.eulerAngles.y), 0);
+            Assert.Equal(6f, (t.eulerAngles.y - yaw + 360f) % 360f, 0);
 
             float lowest = 90f, highest = 0f;
             Do("mouse 640 360 drag", "mouse 640 360 down");
