@@ -54,6 +54,10 @@ namespace GameHost
                     Input.SetMouse(new Vector3(Number(words[1]), Number(words[2]), 0f), phase);
                     Engine.Frame();
                     break;
+                case "touch":
+                    Touch(words);
+                    Engine.Frame();
+                    break;
                 case "input":
                     Target(words[1]).GetComponent<InputField>().text = words.Length > 2 ? rest.Substring(words[1].Length).Trim() : string.Empty;
                     break;
@@ -76,6 +80,20 @@ namespace GameHost
                     break;
             }
             return !Engine.QuitRequested;
+        }
+
+        // The fingers on the screen at the positions given (none lifts them all); each moves by the
+        // distance from where the same finger was.
+        private static void Touch(string[] words)
+        {
+            Touch[] touches = new Touch[(words.Length - 1) / 2];
+            for (int i = 0; i < touches.Length; i++)
+            {
+                Vector2 position = new Vector2(Number(words[1 + 2 * i]), Number(words[2 + 2 * i]));
+                Vector2 delta = i < Input.touchCount ? position - Input.GetTouch(i).position : Vector2.zero;
+                touches[i] = new Touch { position = position, deltaPosition = delta, phase = i < Input.touchCount ? TouchPhase.Moved : TouchPhase.Began };
+            }
+            Input.SetTouches(touches);
         }
 
         private static float Number(string text)

@@ -17,10 +17,20 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void Md5GivesLowercaseHexDigest()
+        public void Md5GivesLowercaseHexDigestAndTimestampCountsLocalSeconds()
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Utilities.md5("abc"));
             Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", Utilities.md5(string.Empty));
+            Assert.InRange((DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds - Utilities.currentTimestamp, 0, 2);
+        }
+
+        [Fact]
+        public void AchievementsQueueEachIdOnce()
+        {
+            Achievements.prepareAchievementForUnlock("ACHIEVEMENT_ID_01");
+            Achievements.prepareAchievementForUnlock("ACHIEVEMENT_ID_02");
+            Achievements.prepareAchievementForUnlock("ACHIEVEMENT_ID_01");
+            Assert.Equal(new[] { "ACHIEVEMENT_ID_01", "ACHIEVEMENT_ID_02" }, Achievements.pendingAchievements);
         }
 
         [Fact]
