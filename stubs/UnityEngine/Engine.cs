@@ -22,7 +22,7 @@ namespace UnityEngine
         private static readonly List<string> sceneOrder = new List<string>();
         private static readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         private static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        private static readonly List<KeyValuePair<Object, float>> destroyQueue = new List<KeyValuePair<Object, float>>();
+        private static readonly List<Object> destroyQueue = new List<Object>();
         private static readonly List<Invocation> invocations = new List<Invocation>();
         private static readonly List<Behaviour> pendingStart = new List<Behaviour>();
         private static readonly Dictionary<string, MethodInfo> methodCache = new Dictionary<string, MethodInfo>();
@@ -795,16 +795,6 @@ namespace UnityEngine
             invocations.Add(new Invocation { target = target, method = method, time = Time.time + time });
         }
 
-        internal static void CancelInvoke(MonoBehaviour target, string method)
-        {
-            invocations.RemoveAll(i => i.target == (object)target && (method == null || i.method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour target, string method)
-        {
-            return invocations.Exists(i => i.target == (object)target && i.method == method);
-        }
-
         private static void RunInvocations()
         {
             foreach (Invocation i in invocations.ToArray())
@@ -820,24 +810,20 @@ namespace UnityEngine
             }
         }
 
-        internal static void Destroy(Object obj, float delay)
+        internal static void Destroy(Object obj)
         {
-            if (Object.IsNull(obj))
+            if (!Object.IsNull(obj) && !destroyQueue.Contains(obj))
             {
-                return;
+                destroyQueue.Add(obj);
             }
-            destroyQueue.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
         }
 
         private static void ProcessDestroyQueue()
         {
-            foreach (KeyValuePair<Object, float> entry in destroyQueue.ToArray())
+            foreach (Object obj in destroyQueue.ToArray())
             {
-                if (entry.Value <= Time.time)
-                {
-                    destroyQueue.Remove(entry);
-                    DestroyNow(entry.Key);
-                }
+                destroyQueue.Remove(obj);
+                DestroyNow(obj);
             }
         }
 

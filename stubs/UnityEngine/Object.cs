@@ -70,15 +70,6 @@ namespace UnityEngine
             return Engine.Clone(original);
         }
 
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object copy = Engine.Clone(original);
-            Transform t = copy is GameObject ? ((GameObject)copy).transform : ((Component)copy).transform;
-            t.position = position;
-            t.rotation = rotation;
-            return copy;
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
             return (T)Engine.Clone(original);
@@ -86,22 +77,12 @@ namespace UnityEngine
 
         public static void Destroy(Object obj)
         {
-            Engine.Destroy(obj, 0f);
-        }
-
-        public static void Destroy(Object obj, float t)
-        {
-            Engine.Destroy(obj, t);
+            Engine.Destroy(obj);
         }
 
         public static void DestroyObject(Object obj)
         {
-            Engine.Destroy(obj, 0f);
-        }
-
-        public static void DestroyObject(Object obj, float t)
-        {
-            Engine.Destroy(obj, t);
+            Engine.Destroy(obj);
         }
 
         public static void DestroyImmediate(Object obj)
@@ -185,14 +166,6 @@ namespace UnityEngine
             rectTransform.go = this;
             components.Add(rectTransform);
             Engine.Register(this);
-        }
-
-        public GameObject(string name, params Type[] componentTypes) : this(name)
-        {
-            foreach (Type t in componentTypes)
-            {
-                AddComponent(t);
-            }
         }
 
         public Transform transform
@@ -484,23 +457,13 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            return StartCoroutine(methodName, null);
-        }
-
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            IEnumerator routine = (IEnumerator)Engine.Invoke(this, methodName, value, value != null);
+            IEnumerator routine = (IEnumerator)Engine.Invoke(this, methodName, null, false);
             return Engine.StartCoroutine(this, routine, methodName);
         }
 
         public void StopCoroutine(IEnumerator routine)
         {
             Engine.StopCoroutines(this, c => c.routine == routine);
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            Engine.StopCoroutines(this, c => c == routine);
         }
 
         public void StopCoroutine(string methodName)
@@ -511,21 +474,6 @@ namespace UnityEngine
         public void Invoke(string methodName, float time)
         {
             Engine.AddInvoke(this, methodName, time);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvoke(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvoke(this, methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
         }
     }
 
