@@ -104,6 +104,7 @@ namespace Game.Tests
         {
             string errors = string.Join("\n", Engine.Log.Where(l => l.StartsWith("Error") || l.StartsWith("Exception")));
             Engine.Reset();
+            Directory.Delete(DataPath, true);
             Assert.True(errors.Length == 0, errors);
         }
     }
