@@ -618,29 +618,28 @@ namespace UnityEngine
             {
                 return false;
             }
-            try
-            {
-                m.Invoke(b, m.GetParameters().Length == 1 ? new object[] { value } : null);
-            }
-            catch (TargetInvocationException e)
-            {
-                Debug.LogException(e.InnerException);
-            }
+            Run(m, b, value);
             return true;
         }
 
         // Calls a method by name and returns its result; used for coroutines and invokes started by name.
-        internal static object Invoke(MonoBehaviour b, string method, object value, bool withArgument)
+        internal static object Invoke(MonoBehaviour b, string method)
         {
-            MethodInfo m = FindMethod(b.GetType(), method, withArgument, value);
+            MethodInfo m = FindMethod(b.GetType(), method, false, null);
             if (m == null)
             {
                 Debug.LogError("Method '" + method + "' not found on " + b.GetType().Name);
                 return null;
             }
+            return Run(m, b, null);
+        }
+
+        // An exception that a script throws is logged, and the frame goes on.
+        private static object Run(MethodInfo m, object target, object value)
+        {
             try
             {
-                return m.Invoke(b, m.GetParameters().Length == 1 ? new object[] { value } : null);
+                return m.Invoke(target, m.GetParameters().Length == 1 ? new object[] { value } : null);
             }
             catch (TargetInvocationException e)
             {
@@ -804,7 +803,7 @@ namespace UnityEngine
                     invocations.Remove(i);
                     if (!i.target.isDestroyed)
                     {
-                        Invoke(i.target, i.method, null, false);
+                        Invoke(i.target, i.method);
                     }
                 }
             }

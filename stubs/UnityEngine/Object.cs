@@ -457,7 +457,7 @@ namespace UnityEngine
 
         public Coroutine StartCoroutine(string methodName)
         {
-            IEnumerator routine = (IEnumerator)Engine.Invoke(this, methodName, null, false);
+            IEnumerator routine = (IEnumerator)Engine.Invoke(this, methodName);
             return Engine.StartCoroutine(this, routine, methodName);
         }
 
