@@ -283,12 +283,12 @@ public class AIController : MonoBehaviour
 
 	public void enterDarkZone()
 	{
-
+		lightProbeAnchor.position = LevelController.instance.darkZoneTransform.position;
 	}
 
 	public void enterLightZone()
 	{
-
+		lightProbeAnchor.position = LevelController.instance.lightZoneTransform.position;
 	}
 
 	private int findLaneToSwitch()

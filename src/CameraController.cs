@@ -203,6 +203,8 @@ public class CameraController : MonoBehaviour {
 	public void resetCamera () {
 		containerTransform.position = startingPosition;
 		animationZOffset = -5;
+		cameraFarLimit = containerTransform.position.z + 100;
+		cameraNearLimit = containerTransform.position.z - 7;
 	}
 
 	/// <summary>

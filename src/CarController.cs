@@ -324,9 +324,11 @@ public class CarController : MonoBehaviour {
 	}
 
 	public void enterDarkZone() {
+		lightProbeAnchor.position = LevelController.instance.darkZoneTransform.position;
 	}
 
 	public void enterLightZone() {
+		lightProbeAnchor.position = LevelController.instance.lightZoneTransform.position;
 	}
 
 	public void ExtraTimeColliderEnter() {

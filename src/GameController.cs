@@ -238,6 +238,7 @@ public class GameController : MonoBehaviour {
     void homeButtonClicked()
     {
         Time.timeScale = 1;
+        PauseController.instance.hide();
         LoadingController.display();
         resetProperties();
         Application.LoadLevel("mainmenu");

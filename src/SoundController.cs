@@ -12,6 +12,8 @@ public class SoundController : MonoBehaviour {
     public AudioPool[] pool;
     
     private IEnumerator audioCarBrakeEnumerator;
+    private IEnumerator audioCarEngineEnumerator;
+    private IEnumerator audioMusicEnumerator;
     private Dictionary<AudioType, AudioPool> audioList;
     
 
@@ -50,9 +52,11 @@ public class SoundController : MonoBehaviour {
     }
 
     public void fadeInCarEngineVolume() {
+        audioCarEngineEnumerator = fadeVolume(audioCarEngine, audioCarEngineEnumerator, sfxVolume);
     }
 
     public void fadeInMusicVolume() {
+        audioMusicEnumerator = fadeVolume(audioMusic, audioMusicEnumerator, musicVolume);
     }
 
     public void fadeOutAll() {
@@ -61,9 +65,37 @@ public class SoundController : MonoBehaviour {
     }
 
     public void fadeOutCarEngineVolume() {
+        audioCarEngineEnumerator = fadeVolume(audioCarEngine, audioCarEngineEnumerator, 0.0f);
     }
 
     public void fadeOutMusicVolume() {
+        audioMusicEnumerator = fadeVolume(audioMusic, audioMusicEnumerator, 0.0f);
+    }
+
+    private IEnumerator fadeVolume(AudioSource source, IEnumerator running, float endVolume) {
+        if (running != null) {
+            StopCoroutine(running);
+        }
+
+        IEnumerator enumerator = fadeVolumeEnumerator(source, endVolume);
+        StartCoroutine(enumerator);
+        return enumerator;
+    }
+
+    // Measured in real time, so that it also runs while the pause sets the time scale to 0.
+    public IEnumerator fadeVolumeEnumerator(AudioSource source, float endVolume) {
+        float timeStart = Time.realtimeSinceStartup;
+        float duration = 0.3f;
+        float timeEnd = timeStart + duration;
+
+        float startVolume = source.volume;
+
+        while (Time.realtimeSinceStartup < timeEnd) {
+            source.volume = Mathf.Lerp(startVolume, endVolume, (Time.realtimeSinceStartup - timeStart) / duration);
+            yield return new WaitForEndOfFrame();
+        }
+
+        source.volume = endVolume;
     }
 
     void gamePaused() {

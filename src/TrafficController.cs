@@ -218,6 +218,14 @@ public class TrafficController : MonoBehaviour {
         if (ApplicationController.gameType != GameType.FREE_RIDE) {
             maxAICount = 5;
         }
+
+        if (ApplicationController.gameType == GameType.FREE_RIDE) {
+            minSpeed = carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 50f;
+            maxSpeed = carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 10f;
+        } else {
+            minSpeed = 10f + carController.cachedCarData.upgradedMaxSpeed / 5f;
+            maxSpeed = 50f + carController.cachedCarData.upgradedMaxSpeed / 5f;
+        }
     }
 
     private void Start() {
@@ -233,14 +241,6 @@ public class TrafficController : MonoBehaviour {
             usableAI.Add(ai);
             ai.trafficController = this;
             ai.Setup();
-        }
-
-        if (ApplicationController.gameType == GameType.FREE_RIDE) {
-            minSpeed = carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 50f;
-            maxSpeed = carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 10f;
-        } else {
-            minSpeed = 10f + carController.cachedCarData.upgradedMaxSpeed / 5f;
-            maxSpeed = 50f + carController.cachedCarData.upgradedMaxSpeed / 5f;
         }
 
         resetTraffic();

@@ -1,10 +1,11 @@
-// The typed commands through which a player drives the game: taps, keys, the mouse, the keyboard.
+// The typed commands through which a player drives the game: taps, keys, tilt, drags, the mouse, the keyboard.
 using System;
 using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 namespace GameHost
@@ -48,6 +49,13 @@ namespace GameHost
                     break;
                 case "axis":
                     Input.SetAxis(words[1], Number(words[2]));
+                    break;
+                case "tilt":
+                    Input.SetAcceleration(new Vector3(Number(words[1]), 0f, 0f));
+                    break;
+                case "drag":
+                    Click(words[1], words[2], words[3] + " " + words[4]);
+                    Engine.Frame();
                     break;
                 case "mouse":
                     TouchPhase phase = words[3] == "down" ? TouchPhase.Began : words[3] == "up" ? TouchPhase.Ended : TouchPhase.Moved;
@@ -188,6 +196,11 @@ namespace GameHost
             if (typeof(Component).IsAssignableFrom(type))
             {
                 return Target(argument).GetComponent(type);
+            }
+            if (type == typeof(BaseEventData))
+            {
+                string[] delta = argument.Split(' ');
+                return new PointerEventData { delta = new Vector2(Number(delta[0]), Number(delta[1])) };
             }
             if (type.IsEnum)
             {

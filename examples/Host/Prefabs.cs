@@ -78,6 +78,9 @@ namespace GameHost
             plate.AddComponent<MeshCollider>();
             controller.plateTransform = plate.transform;
             controller.lightProbeAnchor = Make.Obj("lightProbeAnchor", car).transform;
+            car.layer = LayerMask.NameToLayer("PLAYER");
+            car.AddComponent<BoxCollider>().size = new Vector3(1.8f, 1.4f, 4.4f);
+            car.AddComponent<Rigidbody>();
             controller.shadowGameTransform = Make.Add<MeshRenderer>("shadowGame", car).transform;
             controller.shadowGarageTransform = Make.Add<MeshRenderer>("shadowGarage", car).transform;
             MeshRenderer stops = Make.Add<MeshRenderer>("stop_middle", car);
@@ -101,15 +104,22 @@ namespace GameHost
             controller.enabled = false;
             controller.lightZoneTransform = Make.Obj("lightZone", level).transform;
             controller.darkZoneTransform = Make.Obj("darkZone", level).transform;
+            controller.darkZoneTransform.localPosition = new Vector3(0f, -10f, 0f);
             controller.skyboxTexture = new Texture2D(4, 4) { name = "sky" };
             controller.fogColor = Color.gray;
             controller.FogDensity = 0.01f;
             Tile(level, "straight", 0, new[] { 0, 1 }, 1, 3, 60f);
-            Tile(level, "bridge", 1, new[] { 0 }, 1, 1, 40f);
+            LevelTile bridge = Tile(level, "bridge", 1, new[] { 0 }, 1, 1, 40f);
+            // The dark zone under the bridge.
+            BoxCollider shade = Make.Add<BoxCollider>("shade", bridge.gameObject);
+            shade.gameObject.AddComponent<lightProbeTrigger>();
+            shade.isTrigger = true;
+            shade.center = new Vector3(0f, 1f, 20f);
+            shade.size = new Vector3(12f, 2f, 40f);
             return level;
         }
 
-        private static void Tile(GameObject level, string name, int type, int[] next, int minRepeat, int maxRepeat, float length)
+        private static LevelTile Tile(GameObject level, string name, int type, int[] next, int minRepeat, int maxRepeat, float length)
         {
             LevelTile tile = Make.Add<LevelTile>(name, level);
             tile.tileType = type;
@@ -117,6 +127,7 @@ namespace GameHost
             tile.minRepeat = minRepeat;
             tile.maxRepeat = maxRepeat;
             tile.tileLength = length;
+            return tile;
         }
 
         private static GameObject Traffic()
@@ -126,7 +137,7 @@ namespace GameHost
             controller.enabled = false;
             controller.lanePositions = new[] { -4.5f, -1.5f, 1.5f, 4.5f };
             Material material = new Material(Shader.Find("Traffic"));
-            for (int i = 0; i < 8; i++)
+            for (int i = 0; i < 14; i++)
             {
                 GameObject car = Make.Obj("ai" + i, traffic);
                 MeshRenderer body = car.AddComponent<MeshRenderer>();
@@ -137,6 +148,14 @@ namespace GameHost
                 ai.hornType = AudioType.HIT;
                 ai.renderers = new[] { body };
                 ai.lightProbeAnchor = Make.Obj("lightProbeAnchor", car).transform;
+                car.AddComponent<Rigidbody>();
+                foreach (string part in new[] { "AI_FRONT", "AI_BACK" })
+                {
+                    BoxCollider box = Make.Add<BoxCollider>(part, car);
+                    box.gameObject.layer = LayerMask.NameToLayer(part);
+                    box.center = new Vector3(0f, 0.7f, part == "AI_FRONT" ? 1.1f : -1.1f);
+                    box.size = new Vector3(1.8f, 1.4f, 2.2f);
+                }
                 ai.shadowTransform = Make.Obj("shadow", car).transform;
                 ai.blinkerLeft = Make.Add<MeshRenderer>("blinker_left", car);
                 ai.blinkerRight = Make.Add<MeshRenderer>("blinker_right", car);

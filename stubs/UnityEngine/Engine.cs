@@ -79,7 +79,8 @@ namespace UnityEngine
             destroyQueue.Clear();
             invocations.Clear();
             pendingStart.Clear();
-            Physics2D.Reset();
+            Physics.Triggers.Reset();
+            Physics2D.Triggers.Reset();
             log.Clear();
             ErrorCount = 0;
             QuitRequested = false;
@@ -209,21 +210,23 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.Advance(FrameStep);
-            foreach (Behaviour b in pendingStart.ToArray())
+            // Scripts that a Start creates start in the same frame.
+            Behaviour[] ready;
+            while ((ready = pendingStart.Where(b => !b.isDestroyed && !b.started && b.isActiveAndEnabled).ToArray()).Length > 0)
             {
-                if (b.isDestroyed || b.started || !b.isActiveAndEnabled)
+                foreach (Behaviour b in ready)
                 {
-                    continue;
+                    b.started = true;
+                    pendingStart.Remove(b);
+                    Call(b, "Start");
                 }
-                b.started = true;
-                pendingStart.Remove(b);
-                Call(b, "Start");
             }
+            Physics.Triggers.Step();
             ForEachBehaviour("Update");
             ResumeCoroutines(false);
             RunInvocations();
             ForEachBehaviour("LateUpdate");
-            Physics2D.Step();
+            Physics2D.Triggers.Step();
             ResumeCoroutines(true);
             ProcessDestroyQueue();
             Input.EndFrame();

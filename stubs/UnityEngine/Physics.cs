@@ -1,5 +1,8 @@
-// Stand-in for the Unity engine: colliders. 3D colliders only answer a ray test against their box; 2D box
-// colliders raise OnTriggerEnter2D and OnTriggerExit2D where their world boxes start or stop overlapping.
+// Stand-in for the Unity engine: colliders. 3D colliders answer a ray test against their box. Where two colliders'
+// world boxes start or stop overlapping, one of them a trigger and one of them under a rigidbody that the other is not
+// under, OnTriggerEnter and OnTriggerExit (OnTriggerEnter2D and OnTriggerExit2D for 2D boxes) go to both objects:
+// the 3D ones after the frame's Starts, as a physics step, the 2D ones after LateUpdate.
+using System;
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -7,25 +10,40 @@ namespace UnityEngine
     public class Collider : Component
     {
         public bool enabled = true;
+        public bool isTrigger;
+
+        public Rigidbody attachedRigidbody
+        {
+            get { return GetComponentInParent<Rigidbody>(); }
+        }
 
         protected virtual Bounds LocalBounds
         {
             get { return new Bounds(Vector3.zero, Vector3.one); }
         }
 
-        // Hits the collider's box, axis-aligned in world space.
+        // The collider's box, axis-aligned in world space.
+        internal Bounds WorldBounds
+        {
+            get
+            {
+                Vector3 scale = transform.lossyScale;
+                Vector3 size = Vector3.Scale(LocalBounds.size, new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+                return new Bounds(transform.TransformPoint(LocalBounds.center), size);
+            }
+        }
+
+        // Hits the collider's box.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = new RaycastHit();
-            Vector3 scale = transform.lossyScale;
-            Vector3 center = transform.TransformPoint(LocalBounds.center);
-            Vector3 half = Vector3.Scale(LocalBounds.extents, new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+            Bounds box = WorldBounds;
             float near = 0f, far = maxDistance;
             int axis = -1;
             for (int i = 0; i < 3; i++)
             {
                 float origin = ray.origin[i], direction = ray.direction[i];
-                float min = center[i] - half[i], max = center[i] + half[i];
+                float min = box.min[i], max = box.max[i];
                 if (Mathf.Abs(direction) < 1e-6f)
                 {
                     if (origin < min || origin > max)
@@ -85,6 +103,10 @@ namespace UnityEngine
         }
     }
 
+    public class Rigidbody : Component
+    {
+    }
+
     public class Rigidbody2D : Component
     {
     }
@@ -121,61 +143,82 @@ namespace UnityEngine
         }
     }
 
-    internal static class Physics2D
+    // Raises the enter and exit messages on both objects where two colliders start or stop overlapping.
+    internal class Triggers<T> where T : Component
     {
-        private static readonly HashSet<KeyValuePair<Collider2D, Collider2D>> touching = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+        private readonly HashSet<KeyValuePair<T, T>> touching = new HashSet<KeyValuePair<T, T>>();
+        private readonly Func<T, T, bool> overlapping;
+        private readonly string enterMessage;
+        private readonly string exitMessage;
 
-        internal static void Reset()
+        internal Triggers(Func<T, T, bool> overlapping, string enterMessage, string exitMessage)
+        {
+            this.overlapping = overlapping;
+            this.enterMessage = enterMessage;
+            this.exitMessage = exitMessage;
+        }
+
+        internal void Reset()
         {
             touching.Clear();
         }
 
-        internal static void Step()
+        internal void Step()
         {
-            Collider2D[] all = Object.FindObjectsOfType<Collider2D>();
-            HashSet<KeyValuePair<Collider2D, Collider2D>> now = new HashSet<KeyValuePair<Collider2D, Collider2D>>();
+            T[] all = Object.FindObjectsOfType<T>();
+            HashSet<KeyValuePair<T, T>> now = new HashSet<KeyValuePair<T, T>>();
             for (int i = 0; i < all.Length; i++)
             {
                 for (int j = i + 1; j < all.Length; j++)
                 {
-                    Collider2D a = all[i], b = all[j];
-                    if (!a.enabled || !b.enabled || !(a.isTrigger || b.isTrigger))
+                    if (overlapping(all[i], all[j]))
                     {
-                        continue;
-                    }
-                    Rigidbody2D ra = a.attachedRigidbody, rb = b.attachedRigidbody;
-                    if ((ra == null && rb == null) || ra == rb)
-                    {
-                        continue;
-                    }
-                    if (a.WorldRect.Overlaps(b.WorldRect))
-                    {
-                        now.Add(new KeyValuePair<Collider2D, Collider2D>(a, b));
+                        now.Add(new KeyValuePair<T, T>(all[i], all[j]));
                     }
                 }
             }
-            foreach (KeyValuePair<Collider2D, Collider2D> pair in now)
+            foreach (KeyValuePair<T, T> pair in now)
             {
                 if (!touching.Contains(pair))
                 {
-                    Notify(pair, "OnTriggerEnter2D");
+                    Notify(pair, enterMessage);
                 }
             }
-            foreach (KeyValuePair<Collider2D, Collider2D> pair in touching)
+            foreach (KeyValuePair<T, T> pair in touching)
             {
                 if (!now.Contains(pair) && pair.Key && pair.Value)
                 {
-                    Notify(pair, "OnTriggerExit2D");
+                    Notify(pair, exitMessage);
                 }
             }
             touching.Clear();
             touching.UnionWith(now);
         }
 
-        private static void Notify(KeyValuePair<Collider2D, Collider2D> pair, string message)
+        private static void Notify(KeyValuePair<T, T> pair, string message)
         {
             Engine.SendMessage(pair.Key.gameObject, message, pair.Value, true, SendMessageOptions.DontRequireReceiver);
             Engine.SendMessage(pair.Value.gameObject, message, pair.Key, true, SendMessageOptions.DontRequireReceiver);
+        }
+    }
+
+    internal static class Physics
+    {
+        internal static readonly Triggers<Collider> Triggers = new Triggers<Collider>(Overlapping, "OnTriggerEnter", "OnTriggerExit");
+
+        private static bool Overlapping(Collider a, Collider b)
+        {
+            return a.enabled && b.enabled && (a.isTrigger || b.isTrigger) && a.WorldBounds.Intersects(b.WorldBounds) && a.attachedRigidbody != b.attachedRigidbody;
+        }
+    }
+
+    internal static class Physics2D
+    {
+        internal static readonly Triggers<Collider2D> Triggers = new Triggers<Collider2D>(Overlapping, "OnTriggerEnter2D", "OnTriggerExit2D");
+
+        private static bool Overlapping(Collider2D a, Collider2D b)
+        {
+            return a.enabled && b.enabled && (a.isTrigger || b.isTrigger) && a.attachedRigidbody != b.attachedRigidbody && a.WorldRect.Overlaps(b.WorldRect);
         }
     }
 }

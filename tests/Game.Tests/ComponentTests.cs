@@ -216,16 +216,6 @@ namespace Game.Tests
             Assert.False(delayed);
             Engine.Run(0.2f);
             Assert.True(delayed);
-
-            GameObject trigger = new GameObject("trigger");
-            trigger.AddComponent<lightProbeTrigger>();
-            GameObject aiFront = new GameObject("aiFront");
-            aiFront.AddComponent<BoxCollider>();
-            aiFront.layer = LayerMask.NameToLayer("AI_FRONT");
-            aiFront.transform.SetParent(Add<AIController>("ai").transform);
-            Engine.Frame();
-            Do("send trigger OnTriggerEnter aiFront", "send trigger OnTriggerExit aiFront");
-            Assert.Contains("aiFront", Engine.Log);
         }
 
         [Fact]

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
-using UnityEngine.EventSystems;
 using Xunit;
 
 namespace Game.Tests
@@ -58,6 +57,18 @@ namespace Game.Tests
             Assert.True(condition(), "not reached within " + seconds + " s");
         }
 
+        // Whether a car at z overlaps the dark zone that a bridge on the road holds.
+        private static bool UnderBridge(float z)
+        {
+            return LevelController.instance.activeTiles.Any(t => t.tileType == 1 && z + 2.2f >= t.transform.position.z && z - 2.2f <= t.transform.position.z + t.tileLength);
+        }
+
+        // The light-probe anchor's place for a car that was (or was not) under a bridge.
+        private static Vector3 ProbePlace(bool dark)
+        {
+            return (dark ? LevelController.instance.darkZoneTransform : LevelController.instance.lightZoneTransform).position;
+        }
+
         private static int Label(string shown, string name)
         {
             string line = shown.Split('\n').First(l => l.Contains("/" + name + ": "));
@@ -87,7 +98,7 @@ namespace Game.Tests
             }
             Assert.Equal(new[] { "3 STARTING", "2 STARTING", "1 STARTING", "GO INGAME" }, steps);
             Assert.Equal("Hatchback", Car.model);
-            Assert.Equal(8, TrafficController.instance.usableAI.Count + TrafficController.instance.activeAI.Count);
+            Assert.Equal(14, TrafficController.instance.usableAI.Count + TrafficController.instance.activeAI.Count);
             Assert.True(TrafficController.instance.enabled);
             Assert.NotEmpty(LevelController.instance.activeTiles);
             Do("wait 2");
@@ -128,8 +139,7 @@ namespace Game.Tests
             StartRace("oneWay");
             ClearTraffic();
             InputController input = InputController.instance;
-            Input.SetAcceleration(new Vector3(-0.1f, 0f, 0f));
-            Do("wait 0.2");
+            Do("tilt -0.1", "wait 0.2");
             Assert.Equal(-0.6f, InputController.steeringAngle, 3);
             Assert.True(Car.transform.position.x < 0f);
             Input.SetAcceleration(new Vector3(1f, 0f, 0f));
@@ -144,9 +154,7 @@ namespace Game.Tests
 
             DataController.instance.controlMode = ControlMode.STEERING_WHEEL;
             Assert.True(input.steeringWheelCameraGO.activeSelf);
-            Do("click InputController steerPressed true");
-            input.steerDragged(new PointerEventData { delta = new Vector2(32f, 0f) });
-            Engine.Frame();
+            Do("click InputController steerPressed true", "drag InputController steerDragged 32 0");
             Assert.Equal(0.5f, InputController.steeringAngle, 3);
             Assert.Equal(-30f, input.steeringWheelTransform.localEulerAngles.z - 360f, 1);
             Do("click InputController steerPressed false", "wait 0.5");
@@ -203,8 +211,16 @@ namespace Game.Tests
             TrafficController traffic = TrafficController.instance;
             HashSet<AIController> seen = new HashSet<AIController>(traffic.activeAI);
             int old = seen.Count;
+            bool darkSeen = false;
             for (int i = 0; i < 600; i++)
             {
+                Dictionary<AIController, bool> dark = traffic.activeAI.ToDictionary(ai => ai, ai => UnderBridge(ai.transform.position.z));
+                darkSeen |= dark.ContainsValue(true);
+                Engine.Frame();
+                foreach (KeyValuePair<AIController, bool> ai in dark.Where(a => a.Key.isActive))
+                {
+                    Assert.Equal(ProbePlace(ai.Value), ai.Key.lightProbeAnchor.position);
+                }
                 foreach (AIController ai in traffic.activeAI.Where(a => !seen.Contains(a)))
                 {
                     seen.Add(ai);
@@ -215,8 +231,8 @@ namespace Game.Tests
                     Assert.Equal(oncoming ? 180f : 0f, ai.transform.eulerAngles.y, 1);
                     Assert.InRange(ai.speed, oncoming ? 25f : 40f, oncoming ? 33f : 80f);
                 }
-                Engine.Frame();
             }
+            Assert.True(darkSeen);
             Assert.Equal(GameStatus.INGAME, GameController.gameStatus);
             Assert.True(seen.Count > old + 2);
             Assert.Contains(seen, ai => !ai.isSameDirection);
@@ -224,7 +240,7 @@ namespace Game.Tests
             AIController back = seen.First(ai => traffic.usableAI.Contains(ai));
             Assert.False(back.isActive);
             Assert.Equal(-200f, back.transform.position.z);
-            Assert.Equal(8, traffic.usableAI.Count + traffic.activeAI.Count);
+            Assert.Equal(14, traffic.usableAI.Count + traffic.activeAI.Count);
         }
 
         [Fact]
@@ -450,6 +466,8 @@ namespace Game.Tests
             float z = Car.transform.position.z;
             Do("wait 1");
             Assert.Equal(z, Car.transform.position.z);
+            SoundController sound = SoundController.instance;
+            Assert.Equal(new[] { 0f, 0f }, new[] { sound.audioCarEngine.volume, sound.audioMusic.volume });
             string shown = Show();
             Assert.Contains("scorePointsLabel: " + GameController.getFinalScore().ToString("N0"), shown);
             Assert.DoesNotContain("wronglanePointsLabel", shown);
@@ -458,6 +476,7 @@ namespace Game.Tests
             Assert.Equal(GameStatus.INGAME, GameController.gameStatus);
             Assert.Equal(1f, Time.timeScale);
             Assert.True(Car.transform.position.z > z);
+            Assert.Equal(new[] { 1f, 1f }, new[] { sound.audioCarEngine.volume, sound.audioMusic.volume });
 
             Do("key Escape", "click InputController restartClicked", "wait 0.1");
             Assert.Contains("messageLabel: " + ScriptLocalization.areyousuretorestart, Show());
@@ -470,6 +489,7 @@ namespace Game.Tests
             Do("click " + yes.gameObject.name);
             Assert.False(PauseController.isOpen);
             Assert.InRange(Car.transform.position.z, 0f, 1f);
+            Assert.True(LevelController.instance.activeTiles[0].transform.position.z <= Car.transform.position.z);
             Assert.Equal(0f, GameController.score);
             Do("wait 2");
             Assert.Equal(GameStatus.INGAME, GameController.gameStatus);
@@ -479,6 +499,7 @@ namespace Game.Tests
             Do("click SettingsController buttonCloseClicked", "key Escape", "click InputController homeClicked", "wait 1");
             Assert.Equal("mainmenu", Engine.LoadedScene);
             Assert.Equal(1f, Time.timeScale);
+            Assert.False(PauseController.isOpen);
             Assert.Contains("PLAY NOW", Show());
         }
 
@@ -534,9 +555,12 @@ namespace Game.Tests
 
             Do("click InputController pauseClicked", "click InputController restartClicked", "wait 0.1");
             Assert.True(FreeModeSettingsController.instance.container.activeSelf);
-            Do("click densitySlider set_value 0.5", "click FreeModeSettingsController buttonCloseClicked");
-            Assert.Equal(7, TrafficController.instance.maxAICount);
+            Do("click densitySlider set_value 1", "click speedSlider set_value 0", "click FreeModeSettingsController buttonCloseClicked");
+            Assert.Equal(14, TrafficController.instance.maxAICount);
             Assert.InRange(Car.transform.position.z, 0f, 1f);
+            Do("wait 3");
+            Until(() => TrafficController.instance.activeAI.Count > 8, 10f);
+            Assert.All(TrafficController.instance.activeAI, ai => Assert.InRange(ai.speed, 40f, 80f));
         }
 
         [Fact]
@@ -615,9 +639,13 @@ namespace Game.Tests
             ClearTraffic();
             LevelController level = LevelController.instance;
             List<LevelTile> laid = new List<LevelTile>();
+            bool darkSeen = false;
             for (int i = 0; i < 1200; i++)
             {
+                bool dark = UnderBridge(Car.transform.position.z);
+                darkSeen |= dark;
                 Engine.Frame();
+                Assert.Equal(ProbePlace(dark), Car.lightProbeAnchor.position);
                 List<LevelTile> tiles = level.activeTiles;
                 for (int t = 1; t < tiles.Count; t++)
                 {
@@ -633,6 +661,7 @@ namespace Game.Tests
             Assert.Contains("sb", sequence);
             Assert.DoesNotContain("bb", sequence);
             Assert.True(laid.Count > 2 * level.GetComponentsInChildren<LevelTile>().Length);
+            Assert.True(darkSeen);
         }
 
         [Fact]
