@@ -1,6 +1,7 @@
 /*
  * The car-select screen. display shows the saved car, previous and next browse the car list, cancel
- * goes back to the saved car, and select hands an owned car on to the level menu and the race. A car
+ * goes back to the saved car, and select hands an owned car on to the level menu and the race; while
+ * the plate's keyboard is open, previous, next and select do nothing. A car
  * is shown as GameController shows it in the race: its prefab with the car's saved colour, decal,
  * tires and plate. An asset-bundle car whose model is not downloaded yet shows its picture instead.
  * A quick tap on the plate opens the keyboard on the plate text, and the text typed becomes the car's
@@ -48,6 +49,10 @@ public class GarageController : MonoBehaviour
 
 	public void buttonNextClicked()
 	{
+		if (keyboard != null)
+		{
+			return;
+		}
 		MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
 		currentCarIndex = (currentCarIndex + 1) % ApplicationController.instance.cars.Count;
 		displaySelectedCar();
@@ -55,18 +60,22 @@ public class GarageController : MonoBehaviour
 
 	public void buttonPreviousClicked()
 	{
+		if (keyboard != null)
+		{
+			return;
+		}
 		MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
 		currentCarIndex = (currentCarIndex + ApplicationController.instance.cars.Count - 1) % ApplicationController.instance.cars.Count;
 		displaySelectedCar();
 	}
 
 	/// <summary>
-	/// Only a car that is owned and shown as a model can be driven.
+	/// Only a car that is owned and shown as a model can be driven, and not while the plate's keyboard is open.
 	/// </summary>
 	public void buttonSelectClicked()
 	{
 		CarData carData = ApplicationController.instance.cars[currentCarIndex];
-		if (currentCar == null || !carData.isPurchased)
+		if (keyboard != null || currentCar == null || !carData.isPurchased)
 		{
 			return;
 		}

@@ -61,6 +61,7 @@ public class LevelItem : MonoBehaviour
         }
         cacheIdx = index;
         levelidex = index;
+        leveltex = null;
         Download.SetActive (false);
         Release.SetActive (false);
         Updating.SetActive (false);

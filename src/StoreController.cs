@@ -124,6 +124,11 @@ public class StoreController : MonoBehaviour {
     }
 
     private void disableOffer(FreeOffer offer) {
+        offer.buttonGO.SetActive(false);
+        offer.coinIconGO.SetActive(false);
+        offer.coinLabelGO.SetActive(false);
+        offer.completeLabelGO.SetActive(true);
+        offer.bigTickGO.SetActive(true);
     }
 
     public void display() {

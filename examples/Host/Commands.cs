@@ -197,7 +197,7 @@ namespace GameHost
             {
                 return Target(argument).GetComponent(type);
             }
-            if (type == typeof(BaseEventData))
+            if (typeof(BaseEventData).IsAssignableFrom(type))
             {
                 string[] delta = argument.Split(' ');
                 return new PointerEventData { delta = new Vector2(Number(delta[0]), Number(delta[1])) };

@@ -120,7 +120,9 @@ namespace GameHost
         {
             LevelMenuController levels = Make.Script<LevelMenuController>(canvas);
             levels.containerGO = Make.Hidden(Make.Obj("containerGO", levels.gameObject));
-            GameObject list = Make.Obj("LevelPanelList", levels.containerGO);
+            ScrollRect scroll = Make.Add<ScrollRect>("levelScroll", levels.containerGO);
+            GameObject list = Make.Obj("LevelPanelList", scroll.gameObject);
+            scroll.content = (RectTransform)list.transform;
             list.AddComponent<GridAndLoop>().itemSize = 200f;
             levels.LevelPanelList = list.transform;
             for (int i = 0; i < 8; i++)
@@ -205,6 +207,8 @@ namespace GameHost
             GameObject container = Make.Obj(name, parent);
             FreeOffer offer = new FreeOffer { containerGO = container, coinLabelGO = Make.Obj("coinLabelGO", container) };
             offer.coinLabelGO.AddComponent<Text>();
+            offer.completeLabelGO = Make.Hidden(Make.Obj("completeLabelGO", container));
+            offer.bigTickGO = Make.Hidden(Make.Obj("bigTickGO", container));
             return Make.Fill(offer, container);
         }
 

@@ -53,11 +53,8 @@ namespace LitJsonX
                             }
                             
                             break;
-                        case JsonToken.String:
-                            sb.AppendFormat("\"{0}\",", jReader.Value);
-                            break;
                         default:
-                            sb.AppendFormat("{0},", jReader.Value == null ? "null" : jReader.Value);
+                            sb.AppendFormat("{0},", jReader.Value == null ? "null" : new JsonData(jReader.Value).ToJson());
                             break;
                     }
                 }

@@ -1,7 +1,9 @@
-// Stand-in for RiseSdk, the ad and configuration SDK: ads and banners only log, no other app is
-// installed, the configuration is empty, and the server's extra data is read from the file that the
-// environment variable RISESDK_EXTRA_DATA names.
+// Stand-in for RiseSdk, the ad and configuration SDK: ads and banners only log, the configuration is empty,
+// the installed apps and their versions are those that the environment variable RISESDK_INSTALLED_APPS
+// names, and the server's extra data is the file that the environment variable RISESDK_EXTRA_DATA names,
+// raised on the frame after Init as when the SDK's server answers.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -13,6 +15,28 @@ public enum RiseBannerPosition
 public static class RiseSdkListener
 {
     public static event Action<string> OnReceiveServerExtra;
+
+    internal static void ReceiveServerExtra(string data)
+    {
+        if (OnReceiveServerExtra != null)
+        {
+            OnReceiveServerExtra(data);
+        }
+    }
+}
+
+// The object through which the SDK answers: the server's extra data, on its first frame.
+internal class RiseSdkCallbacks : MonoBehaviour
+{
+    void Update()
+    {
+        string data = RiseSdk.Instance.GetExtraData();
+        if (data.Length > 0)
+        {
+            RiseSdkListener.ReceiveServerExtra(data);
+        }
+        Destroy(gameObject);
+    }
 }
 
 public class RiseSdk
@@ -34,6 +58,7 @@ public class RiseSdk
     public void Init()
     {
         Debug.Log("RiseSdk.Init");
+        new GameObject("RiseSdkCallbacks").AddComponent<RiseSdkCallbacks>();
     }
 
     public void ShowAd(string tag)
@@ -61,9 +86,22 @@ public class RiseSdk
         Debug.Log("RiseSdk.OnExit");
     }
 
+    // "package=version" entries, separated by commas.
+    private static Dictionary<string, string> InstalledApps()
+    {
+        Dictionary<string, string> apps = new Dictionary<string, string>();
+        string setting = Environment.GetEnvironmentVariable("RISESDK_INSTALLED_APPS") ?? string.Empty;
+        foreach (string entry in setting.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+        {
+            string[] parts = entry.Split('=');
+            apps[parts[0].Trim()] = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+        }
+        return apps;
+    }
+
     public bool HasApp(string packageName)
     {
-        return false;
+        return InstalledApps().ContainsKey(packageName);
     }
 
     public string GetConfig(int key)
@@ -71,9 +109,11 @@ public class RiseSdk
         return string.Empty;
     }
 
+    // Key 9 is the installed app's version.
     public string GetConfig(string packageName, int key)
     {
-        return string.Empty;
+        string version;
+        return key == 9 && InstalledApps().TryGetValue(packageName, out version) ? version : string.Empty;
     }
 
     public void GetApp(string packageName)

@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the UI components (texts, images, buttons, sliders, input fields,
-// canvases) and the pointer events they take; nothing is drawn.
+// scroll views, canvases) and the pointer events they take; nothing is drawn.
 using System;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
@@ -101,6 +101,17 @@ namespace UnityEngine.UI
 
     public class Mask : UIBehaviour
     {
+    }
+
+    // A swipe over the scroll view moves its content by the drag's delta.
+    public class ScrollRect : UIBehaviour
+    {
+        public RectTransform content;
+
+        public void OnDrag(PointerEventData eventData)
+        {
+            content.anchoredPosition += eventData.delta;
+        }
     }
 
     public class Shadow : UIBehaviour

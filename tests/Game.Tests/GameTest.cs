@@ -24,6 +24,7 @@ namespace Game.Tests
             Directory.CreateDirectory(DataPath);
             Environment.SetEnvironmentVariable("GAME_DATA_PATH", DataPath);
             Environment.SetEnvironmentVariable("RISESDK_EXTRA_DATA", null);
+            Environment.SetEnvironmentVariable("RISESDK_INSTALLED_APPS", null);
             Restart();
         }
 

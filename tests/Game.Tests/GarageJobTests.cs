@@ -72,7 +72,7 @@ namespace Game.Tests
             return "{\"version\": " + version + ", \"AB_Cars\": [" + cars + "], \"scenes\": [" + string.Join(", ", scenes) + "]}";
         }
 
-        // A new run with the server's extra data, which the game reads after ReadExtraJson's 8 s timeout.
+        // A new run with the server's extra data, which the SDK hands on at the first frame.
         private void StartWithExtraData(string json)
         {
             File.WriteAllText(Path.Combine(DataPath, "extra.json"), json);
@@ -145,7 +145,10 @@ namespace Game.Tests
             Assert.True(PlateRenderer.instance.euGO.activeSelf);
 
             OnlineSettings.instance.settings.countryCode = "US";
-            Do("send plate OnMouseDown", "send plate OnMouseUp", "keyboard NY 55");
+            Do("send plate OnMouseDown", "send plate OnMouseUp", "click GarageController buttonNextClicked", "click GarageController buttonPreviousClicked",
+                "click GarageController buttonPreviousClicked", "click GarageController buttonSelectClicked", "keyboard NY 55");
+            Assert.Equal("Hatchback", GarageController.instance.currentCar.model);
+            Assert.True(GarageController.instance.containerGO.activeSelf);
             Assert.Equal("NY 55", PlateRenderer.instance.textMesh.text);
             Assert.False(PlateRenderer.instance.euGO.activeSelf);
 
@@ -228,16 +231,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void ExtraDataAfterTimeoutAddsBundleCarAndScenesAndKeepsVersions()
+        public void ExtraDataFromServerAddsBundleCarAndScenesAndKeepsVersions()
         {
             string picture = "file://" + Png("rally.png", 160, 96);
             string json = ExtraJson(3, AbCar(4, "Rally" + id, picture), Scene("Dune" + id, "2", string.Empty));
             CacheFile(picture);
             StartWithExtraData(json);
-            Do("wait 7.5");
-            Assert.Equal(3, ApplicationController.instance.cars.Count);
-
-            Do("wait 1");
+            Do("wait 0.1");
             List<CarData> cars = ApplicationController.instance.cars;
             Assert.Equal(4, cars.Count);
             CarData rally = cars[3];
@@ -262,7 +262,7 @@ namespace Game.Tests
         public void LevelListShowsBuiltInDownloadableAndComingSoonItems()
         {
             StartWithExtraData(ExtraJson(1, string.Empty, Scene("Dune" + id, "2", string.Empty)));
-            Do("wait 8.5", "click MenuController buttonPlaynowClicked", "wait 1", "click GarageController buttonSelectClicked");
+            Do("wait 0.1", "click MenuController buttonPlaynowClicked", "wait 1", "click GarageController buttonSelectClicked");
             string shown = Show();
             Assert.Contains("LevelItem0/Name: cityday", shown);
             Assert.Contains("LevelItem1/Name: Dune" + id, shown);
@@ -341,6 +341,13 @@ namespace Game.Tests
             Do("wait 0.2");
             Assert.Equal(new[] { "none", "none", "none", "none", "texture" }, misses.OrderBy(m => m));
             Assert.DoesNotContain(notCached, File.Exists);
+
+            Texture first = null, second = null;
+            AsyncImageDownload.Instance.loadLocalImage(Png("first.png", 120, 50), 6, (path, t, k) => first = t);
+            Do("wait 0.2");
+            AsyncImageDownload.Instance.loadLocalImage(Png("second.png", 140, 70), 7, (path, t, k) => second = t);
+            Do("wait 0.2");
+            Assert.Equal(new[] { 50, 70 }, new[] { first.height, second.height });
         }
 
         [Fact]
@@ -351,7 +358,7 @@ namespace Game.Tests
             DataController.instance.highscoreForTimeAttack = 560;
             Bundle("mesa" + id + "3");
             StartWithExtraData(ExtraJson(1, string.Empty, Scene("Mesa" + id, "3", string.Empty)));
-            Do("wait 8.5");
+            Do("wait 0.1");
             Engine.RegisterAsset("Mesa" + id, Resources.Load("Theme/cityday"));
             Do("click MenuController buttonPlaynowClicked", "wait 1", "click GarageController buttonSelectClicked", "click LevelItem1 buttonLevelClicked");
             string shown = Show();
@@ -448,6 +455,11 @@ namespace Game.Tests
             Assert.Equal(2500, DataController.instance.coins);
             Assert.True(DataController.instance.offerGameCompleted("game1"));
             Assert.True(PopupController.isOpen);
+            FreeOffer done = StoreController.instance.gameOffer1;
+            Assert.False(done.completeLabelGO.activeSelf);
+            Do("click popupButton0", "click StoreController tabPaidClicked", "click StoreController tabFreeClicked");
+            Assert.Equal(new[] { false, false, false, true, true },
+                new[] { done.buttonGO.activeSelf, done.coinIconGO.activeSelf, done.coinLabelGO.activeSelf, done.completeLabelGO.activeSelf, done.bigTickGO.activeSelf });
         }
 
         [Fact]
@@ -502,7 +514,7 @@ namespace Game.Tests
             prefab.AddComponent<CarController>().model = "Rally" + id;
             StartWithExtraData(ExtraJson(1, AbCar(4, "Rally" + id, string.Empty) + ", " + AbCar(5, "Baja" + id, picture)));
             Engine.RegisterAsset("Rally" + id, prefab);
-            Do("wait 8.5");
+            Do("wait 0.1");
             FramesUntil(() => newAbCarMag.Instance.CarLoadBG.ContainsKey(4));
             Assert.True(DataController.GetIsLoadABcar("Rally" + id));
             Assert.False(DataController.GetIsLoadABcar("Baja" + id));
@@ -526,7 +538,7 @@ namespace Game.Tests
         {
             string first = ExtraJson(3, AbCar(4, "Rally" + id, string.Empty), Scene("Dune" + id, "2", string.Empty));
             StartWithExtraData(first);
-            Do("wait 8.5");
+            Do("wait 0.1");
             Assert.False(newAbCarMag.Instance.ParseAB_CarJsonData(first));
             StartRace("oneWay");
             Do("click InputController pauseClicked", "click InputController homeClicked", "wait 1");
@@ -538,7 +550,7 @@ namespace Game.Tests
             Assert.Contains("LevelItem2/Tips/label: COMING SOON", shown);
 
             StartWithExtraData(ExtraJson(2, AbCar(4, "Baja" + id, string.Empty)));
-            Do("wait 8.5");
+            Do("wait 0.1");
             Assert.Equal("Baja" + id, ApplicationController.instance.cars[3].model);
             Assert.Equal(3, ReadExtraJson.getExtraDataVersion());
             Assert.Equal(first, PlayerPrefs.GetString("ExtDt"));
@@ -552,7 +564,7 @@ namespace Game.Tests
             Bundle("mesa" + id + "3");
             StartWithExtraData(ExtraJson(1, string.Empty, Scene("Dune" + id, "2", string.Empty), Scene("Mesa" + id, "3", string.Empty),
                 Scene("Cove" + id, "1", string.Empty)));
-            Do("wait 8.5");
+            Do("wait 0.1");
             Assert.Equal("1", newAbCarMag.Instance.levels[1].SubVersion);
             Assert.Equal(ABLevelItemState.CanPlay, DataController.GetLoadState("Mesa" + id));
             Assert.Equal("3", DataController.GetLoadSceneVersion("Mesa" + id));
@@ -565,42 +577,48 @@ namespace Game.Tests
             Do("click LevelItem1 OnClickItem", "wait 0.3");
             Assert.Contains("RiseSdk.GetApp com.example.dune" + id + "&referrer=utm_source%3DFrom__", Engine.Log);
 
-            DataController.SaveLoadState("Cove" + id, ABLevelItemState.NeedRelease);
-            GameObject.Find("LevelItem3").GetComponent<LevelItem>().UpdateLoadState(3);
+            Assert.Equal(ABLevelItemState.NeedLoad, DataController.GetLoadState("Cove" + id));
+
+            Environment.SetEnvironmentVariable("RISESDK_INSTALLED_APPS", "com.example.mesa" + id + "=3, com.example.cove" + id + "=1");
+            Restart();
+            Do("wait 0.1", "click MenuController buttonPlaynowClicked", "wait 1", "click GarageController buttonSelectClicked");
             Assert.Contains("LevelItem3/Release/label: RELEASE", Show());
-            Do("click LevelItem3 OnClickItem");
+            Do("click LevelItem3 OnClickItem", "wait 0.3");
             Assert.Contains("RiseSdk.LaunchApp com.example.cove" + id, Engine.Log);
-            Do("wait 0.3");
-            Assert.Contains("LevelItem3/Download/label: DOWNLOAD", Show());
-            Assert.DoesNotContain("LevelItem3/Release", Show());
+            Assert.Contains("LevelItem3/Release/label: RELEASE", Show());
         }
 
         [Fact]
         public void LevelListRecyclesItemsPastTheEighthWhenScrolled()
         {
-            StartWithExtraData(ExtraJson(1, string.Empty, Enumerable.Range(1, 8).Select(i => Scene("S" + i + id, "1", string.Empty)).ToArray()));
-            Do("wait 8.5", "click MenuController buttonPlaynowClicked", "wait 1", "click GarageController buttonSelectClicked");
-            RectTransform content = (RectTransform)LevelMenuController.instance.LevelPanelList;
+            string first = "file://" + Png("s1.png", 130, 90), last = "file://" + Png("s9.png", 150, 90);
+            CacheFile(first);
+            CacheFile(last);
+            StartWithExtraData(ExtraJson(1, string.Empty, Enumerable.Range(1, 9).Select(i => Scene("S" + i + id, "1", i == 1 ? first : i == 9 ? last : string.Empty)).ToArray()));
+            Do("wait 0.1", "click MenuController buttonPlaynowClicked", "wait 1", "click GarageController buttonSelectClicked");
+            Func<string, Texture> picture = name => GameObject.Find(name).transform.Find("img").GetComponent<RawImage>().texture;
+            FramesUntil(() => picture("LevelItem1") != null);
+            Assert.Equal(130, picture("LevelItem1").width);
             Assert.Contains("LevelItem0/Name: cityday", Show());
 
-            content.anchoredPosition = new Vector2(-400f, 0f);
-            Engine.Frame();
+            Do("drag levelScroll OnDrag -400 0");
             string shown = Show();
             Assert.Contains("LevelItem0/Name: S8" + id, shown);
             Assert.Contains("LevelItem0/Download/label: DOWNLOAD", shown);
-            Assert.Contains("LevelItem1/Tips/label: COMING SOON", shown);
+            Assert.Contains("LevelItem1/Name: S9" + id, shown);
             Assert.Contains("LevelItem2/Name: S2" + id, shown);
+            FramesUntil(() => picture("LevelItem1") != null);
+            Assert.Equal(150, picture("LevelItem1").width);
 
-            content.anchoredPosition = new Vector2(-1200f, 0f);
-            Engine.Frame();
-            Assert.Contains("LevelItem2/Name: S2" + id, Show());
-            Assert.Equal(400f, GameObject.Find("LevelItem2").transform.localPosition.x);
+            Do("drag levelScroll OnDrag -800 0");
+            Assert.Contains("LevelItem2/Tips/label: COMING SOON", Show());
+            Assert.Equal(600f, GameObject.Find("LevelItem3").transform.localPosition.x);
 
-            content.anchoredPosition = Vector2.zero;
-            Engine.Frame();
+            Do("drag levelScroll OnDrag 1200 0");
             shown = Show();
             Assert.Contains("LevelItem0/Name: cityday", shown);
             Assert.Contains("LevelItem1/Name: S1" + id, shown);
+            Assert.Equal(130, picture("LevelItem1").width);
             Assert.Equal(0f, GameObject.Find("LevelItem0").transform.localPosition.x);
         }
 

@@ -14,6 +14,7 @@ namespace Game.Tests
         {
             public string playerName;
             public int bestScore;
+            public bool premium;
         }
 
         [Fact]
@@ -83,9 +84,10 @@ namespace Game.Tests
         [Fact]
         public void PyJsonMapperTurnsSnakeCaseAndDropsHiddenKeys()
         {
-            Profile profile = PyJsonMapper.ToObject<Profile>("{\"player_name\": \"ann\", \"__meta\": {\"a\": [1, 2]}, \"best_score\": 42}");
-            Assert.Equal("ann", profile.playerName);
+            Profile profile = PyJsonMapper.ToObject<Profile>("{\"player_name\": \"ann \\\"A\\\" \\\\\", \"__meta\": {\"a\": [1, 2]}, \"best_score\": 42, \"premium\": true}");
+            Assert.Equal("ann \"A\" \\", profile.playerName);
             Assert.Equal(42, profile.bestScore);
+            Assert.True(profile.premium);
             Assert.Equal(7, RJsonMapper.ToObject<Profile>("{\"best_score\": 7}").bestScore);
         }
     }
