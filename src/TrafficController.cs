@@ -215,14 +215,11 @@ public class TrafficController : MonoBehaviour {
 
         nextAISpawnTime = 0f;
 
-        if (ApplicationController.gameType != GameType.FREE_RIDE) {
-            maxAICount = 5;
-        }
-
         if (ApplicationController.gameType == GameType.FREE_RIDE) {
             minSpeed = carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 50f;
             maxSpeed = carController.cachedCarData.upgradedMaxSpeed * (GameController.instance.freeModeSpeed * 0.4f + 0.6f) - 10f;
         } else {
+            maxAICount = 5;
             minSpeed = 10f + carController.cachedCarData.upgradedMaxSpeed / 5f;
             maxSpeed = 50f + carController.cachedCarData.upgradedMaxSpeed / 5f;
         }

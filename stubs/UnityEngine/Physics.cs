@@ -27,9 +27,10 @@ namespace UnityEngine
         {
             get
             {
+                Bounds local = LocalBounds;
                 Vector3 scale = transform.lossyScale;
-                Vector3 size = Vector3.Scale(LocalBounds.size, new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
-                return new Bounds(transform.TransformPoint(LocalBounds.center), size);
+                Vector3 size = Vector3.Scale(local.size, new Vector3(Mathf.Abs(scale.x), Mathf.Abs(scale.y), Mathf.Abs(scale.z)));
+                return new Bounds(transform.TransformPoint(local.center), size);
             }
         }
 
