@@ -167,6 +167,10 @@ public class AIController : MonoBehaviour
 			yield return null;
 		}
 
+		var finalPosition = aiTransform.position;
+		finalPosition.x = trafficController.lanePositions[currentLaneIndex];
+		aiTransform.position = finalPosition;
+
 		// Both blinkers are cleared so neither stays lit from its last flash.
 		if(blinkerLeft != null && blinkerRight != null)
 		{

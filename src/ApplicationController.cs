@@ -102,7 +102,7 @@ public class ApplicationController : MonoBehaviour
 		// failure stays silent.
 		if (Time.realtimeSinceStartup > 10 && Time.time - lastAuthenticationAttempt < 8)
 		{
-			PopupController.display (ScriptLocalization.error, "ScriptLocalization.googleplaysigninerror");
+			PopupController.display (ScriptLocalization.error, ScriptLocalization.googleplaysigninerror);
 			PopupController.addButton ("OK", null, PopupButtonColor.YELLOW);
 		}
 	}

@@ -129,6 +129,7 @@ public class AsyncImageDownload : MonoBehaviour
                 Debug.Log("DownloadImage, url: " + url + ", saveName: " + saveName + ", www.error: " + www.error);             
             }
         }
+        www.Dispose();
     }
     /// 读取本地图片
     IEnumerator LoadLocalImage(string filePath, int key, string saveName, Action<string, Texture, int> completeEvent, int width = 128, int height = 128)
@@ -179,6 +180,7 @@ public class AsyncImageDownload : MonoBehaviour
                     Debug.Log("LoadLocalImage, filePath: " + filePath + ", saveName: " + saveName + ", www.error: " + www.error);
                 }
             }
+            www.Dispose();
         }
         else
         {
@@ -219,7 +221,7 @@ public class AsyncImageDownload : MonoBehaviour
     {
     }
     void AddTexturLevel(string saveName , Texture tex) {
-        levelpic.Add (saveName , tex);
+        levelpic [saveName] = tex;
     }
     Texture GetTexturLivel(string key) {
         if (levelpic.ContainsKey (key)) {

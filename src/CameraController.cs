@@ -242,7 +242,7 @@ public class CameraController : MonoBehaviour {
 			float innerEndTime = Time.time + 0.04f;
 			
 			while ( Time.time < innerEndTime ) {
-				shakePosition = Vector3.Lerp(startPos, endPos, (innerEndTime - Time.time) / 0.04f ) ;
+				shakePosition = Vector3.Lerp(startPos, endPos, (Time.time - innerStartTime) / 0.04f ) ;
 				yield return new WaitForEndOfFrame();
 			}
 		}

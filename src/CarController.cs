@@ -639,7 +639,7 @@ public class CarController : MonoBehaviour {
 		}
 
 		string folder;
-		if(DataController.instance.qualityLevel > 0 || !tire.folder.Equals("lowpoly")) {
+		if(!tire.folder.Equals("lowpoly")) {
 			folder = "Tires/" + tire.folder + "/model";
 		} else {
 			folder = "Tires/" + tire.folder + "/model_low";
@@ -865,7 +865,7 @@ public class CarController : MonoBehaviour {
 					}
 
 					if(currentSpeed > 60f) {
-						GameController.score += (currentSpeed * currentSpeed * currentSpeed * 0.000001f) * Time.timeScale;
+						GameController.score += (currentSpeed * currentSpeed * currentSpeed * 0.000001f) * Time.deltaTime * 60f;
 					}
 				}
 			}

@@ -138,7 +138,7 @@ public class DailyBonusController : MonoBehaviour {
             bonus.dayLabel.text = string.Format(ScriptLocalization.day, i);
 
             string g = string.Empty;
-            if (bonus.tickets > 0) {
+            if (realbonus.tickets > 0) {
                 g += string.Format(ScriptLocalization.bonus_ticket, realbonus.tickets);
                 if (realbonus.tickets > 1) {
                     g += "S";

@@ -904,7 +904,7 @@ public class DataController : MonoBehaviour
         {
             if (!_shouldDisplayTutorialForHighSpeed.HasValue)
             {
-                _shouldDisplayTutorialForHighSpeed = (PlayerPrefs.GetInt("tutorialControls", 0) == 1)?true:false;
+                _shouldDisplayTutorialForHighSpeed = (PlayerPrefs.GetInt("tutorialHighSpeed", 0) == 1)?true:false;
             }
             
             return (_shouldDisplayTutorialForHighSpeed.Value == true) ? true : false;
@@ -915,7 +915,7 @@ public class DataController : MonoBehaviour
             if (_shouldDisplayTutorialForHighSpeed != value || !_shouldDisplayTutorialForHighSpeed.HasValue)
             {
                 _shouldDisplayTutorialForHighSpeed = value;
-                PlayerPrefs.SetInt("tutorialControls", (value)?1:0);
+                PlayerPrefs.SetInt("tutorialHighSpeed", (value)?1:0);
             }
         }
     }
@@ -1002,6 +1002,9 @@ public class DataController : MonoBehaviour
 
         _coins = -1;
         _tickets = -1;
+        _videotimes1 = -1;
+        _videotimes2 = -1;
+        _videotimes3 = -1;
         _sfxVolume = 1.0f;
         _musicVolume = 1.0f;
 

@@ -17,6 +17,7 @@ public class DebugTest : MonoBehaviour {
     void Awake () {
         if (_instance != null) {
             Destroy (this.gameObject);
+            return;
         } else {
             DontDestroyOnLoad (this.gameObject);
             _instance = this;

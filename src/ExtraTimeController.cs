@@ -27,6 +27,7 @@ public class ExtraTimeController : MonoBehaviour {
         foreach (var extraTime in extraTimes)
         {
             extraTime.transform.position = new Vector3(0, 0, -2000);
+            extraTime.changeSize(extraTime.length);
         }
     }
 

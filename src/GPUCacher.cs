@@ -23,6 +23,7 @@ public class GPUCacher : MonoBehaviour
         {
            GameObject go =  _gameObjectQueue[0];
            _gameObjectQueue.RemoveAt(0);
+           if (go == null) continue;
            _camera.transform.position = go.transform.position + new Vector3(Random.Range(0.0f, 100.0f), 50, 50);
             _camera.transform.LookAt(go.transform);
             _camera.Render();

@@ -130,6 +130,9 @@ public class GarageCameraController : MonoBehaviour
 			distance = Mathf.Lerp(startDistance, endDistance, (Time.time - start) / 0.5f);
 			yield return new WaitForEndOfFrame();
 		}
+		_transform.rotation = targetRotation;
+		target.localPosition = endPosition;
+		distance = endDistance;
 		cameraType = CameraType.PLAYNOW;
 	}
 
@@ -237,6 +240,7 @@ public class GarageCameraController : MonoBehaviour
 	public void setCameraType(CameraType newType)
 	{
 		cursorVelocity = Vector3.zero;
+		StopAllCoroutines();
 		switch (newType)
 		{
 		case CameraType.PLAYNOW:

@@ -54,7 +54,7 @@ public class InGameController : MonoBehaviour
 	public Vector2[] nearPassPositions;
 
 	private string[] speedTextCaches = new string[300];
-	public Color nearPassColor = new Color(117, 206, 130, 255);
+	public Color nearPassColor = new Color32(117, 206, 130, 255);
 
 	private CarController carController;
 
@@ -170,6 +170,7 @@ public class InGameController : MonoBehaviour
 	{
 		scoreMultiplierIsActive = false;
 
+		scoreMultiplierBG.enabled = false;
 		scoreMultiplierPercent.enabled = false;
 		scoreMultiplierLabel.enabled = false;
 		
@@ -468,6 +469,8 @@ public class InGameController : MonoBehaviour
 			yield return null;
 			
 		}
+
+		begin = Time.realtimeSinceStartup;
 
 		while (Time.realtimeSinceStartup < begin + duration1) {
 			yield return null;

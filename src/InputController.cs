@@ -35,9 +35,9 @@ public class InputController : MonoBehaviour {
 	public static float steeringAngle;
 	private static float steeringStartPositionX;
 
-	public Color slowMotionFullColor = new Color(72f, 157f, 36f);
-	public Color slowMotionHalfColor = new Color(72f, 157f, 36f);
-	public Color slowMotionEmptyColor = new Color(72f, 157f, 36f);
+	public Color slowMotionFullColor = new Color32(72, 157, 36, 255);
+	public Color slowMotionHalfColor = new Color32(72, 157, 36, 255);
+	public Color slowMotionEmptyColor = new Color32(72, 157, 36, 255);
 
     private float sensitivity = 0.5f;
 
@@ -136,11 +136,11 @@ public class InputController : MonoBehaviour {
 
 	public void pauseClicked() {
 
-		RiseSdk.Instance.CloseBanner();
-
-        RiseSdk.Instance.ShowAd("pause");
-
         if (this.pauseButtonGO.activeSelf) {
+			RiseSdk.Instance.CloseBanner();
+
+			RiseSdk.Instance.ShowAd("pause");
+
 			MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
 			this.pauseButtonGO.SetActive(false);
 			this.currentMapping.slowMotionBGGO.SetActive(false);

@@ -52,7 +52,7 @@ public class LevelController : MonoBehaviour
         {
             nextTilewithTypes = this.getUsableTileWithType(lastTile.tileType);
         }
-        this.totalRepeatCount = UnityEngine.Random.Range(nextTilewithTypes.minRepeat, nextTilewithTypes.maxRepeat);
+        this.totalRepeatCount = UnityEngine.Random.Range(nextTilewithTypes.minRepeat, nextTilewithTypes.maxRepeat + 1);
         this.currentRepeatCount = 0;
         return nextTilewithTypes;
     }

@@ -96,9 +96,12 @@ public class LevelItem : MonoBehaviour
             AsyncImageDownload.Instance.downloadImage (newAbCarMag.Instance.levels [index].sceneBg, index, (string filePath, Texture texture, int key) => {
                 if (texture != null)
                 {
-                    leveltex = texture;
-                    this.transform.FindChild("img").GetComponent<RawImage>().texture = texture;
-                    newAbCarMag.Instance.SceneLoadBG.Add(key, texture);
+                    if (key == levelidex)
+                    {
+                        leveltex = texture;
+                        this.transform.FindChild("img").GetComponent<RawImage>().texture = texture;
+                    }
+                    newAbCarMag.Instance.SceneLoadBG[key] = texture;
                 }
             }, 128, 128);
 

@@ -92,6 +92,7 @@ public class MenuSoundController : MonoBehaviour {
 	}
 
 	public static void startMiniGameMusic () {
+		instance.StopCoroutine("fadeOutMiniGameMusic");
 		instance.miniGameMusicSource.volume = DataController.instance.musicVolume;
 		instance.miniGameMusicSource.Play();
 	}
@@ -102,7 +103,7 @@ public class MenuSoundController : MonoBehaviour {
 
 	public static void stopMiniGameMusic (bool shouldFade) {
 		if (shouldFade) {
-			instance.StartCoroutine(instance.fadeOutMiniGameMusic());
+			instance.StartCoroutine("fadeOutMiniGameMusic");
 		} else {
 			instance.miniGameMusicSource.Stop();
 		}

@@ -2,7 +2,8 @@
  * Shows the game-mode menu and starts a race. Clicking a mode button finds the GameModeData whose
  * go matches that button, stores its game and lane types on ApplicationController, and runs
  * startGame. For a non-default level, startGame first loads that level's asset bundle from local
- * storage and keeps it on ApplicationController before loading the "game" scene.
+ * storage and keeps it on ApplicationController before loading the "game" scene; when the bundle
+ * fails to load, the error is logged and the mode menu stays.
  */
 using UnityEngine;
 using System.Collections;
@@ -47,8 +48,8 @@ public class ModeSelectController : MonoBehaviour {
             if (cubewww.error != null)
             {
                 Debug.LogError("Load Bundle Faile " + path + " Error Is " + cubewww.error);
+                yield break;
             }
-            // The bundle is assigned even when an error was logged.
             ApplicationController.instance.Sceneab = cubewww.assetBundle;
         }
         LoadingController.display();

@@ -111,12 +111,12 @@ public class PassCodeController : MonoBehaviour
         // each case shows an error popup with a single OK button that only closes it.
         if (keyInput.text.Length != 6)
         {
-            PopupController.display(ScriptLocalization.error, "ScriptLocalization.freecarlength");
+            PopupController.display(ScriptLocalization.error, ScriptLocalization.freecarlength);
             PopupController.addButton(ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
         }
         else if (keyInput.text.Equals(codeForFriend))
         {
-            PopupController.display(ScriptLocalization.error, "ScriptLocalization.freecaraskfriend");
+            PopupController.display(ScriptLocalization.error, ScriptLocalization.freecaraskfriend);
             PopupController.addButton(ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
         }
         else

@@ -24,7 +24,7 @@ public class PlateCollider : MonoBehaviour
 
 	void OnMouseUp()
 	{
-		if (Time.time-clickStartedTime < 0.3f)
+		if (MenuController.menuState == MenuState.CARSELECT && plateClicked != null && Time.time-clickStartedTime < 0.3f)
 		{
 			plateClicked();
 		}

@@ -39,6 +39,8 @@ public class ReadExtraJson{
 				extraData = serverData;
 				updateExtraDataVersion (serverVersion);
 				PlayerPrefs.SetString (GAME_EXTRA_DATA, serverData);
+			} else {
+				extraData = PlayerPrefs.GetString (GAME_EXTRA_DATA, serverData);
 			}
 			if (getExtraDataCallBack != null) {
 				getExtraDataCallBack (serverData);

@@ -19,8 +19,16 @@ public class ScriptLocalization
 
 	public static string reset = "RESET";
 
-	public static string thankyou = "thankyou";
-	public static string coinsadded = "coinsadded";
+	public static string thankyou = "THANK YOU";
+	public static string coinsadded = "The coins have been added.";
+	public static string success = "SUCCESS";
+	public static string cloudsaved = "Your progress has been saved.";
+	public static string googleplaysigninerror = "Could not sign in to Google Play.";
+
+	/// <summary>
+	/// {0} is the name of the game to download.
+	/// </summary>
+	public static string downloadgame = "Download {0} and get free coins!";
 
 	/// <summary>
 	/// {0} is a composite-format slot; formatting this with 3 gives DAY 3.
@@ -41,4 +49,7 @@ public class ScriptLocalization
 
     public static string noticketsleft = "Sorry, no ticket left.";
     public static string freeticketget = "Watch Ad to get one ticket for free";
+
+	public static string freecarlength = "The code must be 6 characters long.";
+	public static string freecaraskfriend = "This is your own code. Ask a friend for theirs.";
 }

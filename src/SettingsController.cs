@@ -196,7 +196,7 @@ public class SettingsController : MonoBehaviour {
         // create the cloud save file
         CloudSaveData cloudSave = CloudSaveData.create();
 
-        PopupController.display("ScriptLocalization.success", "ScriptLocalization.cloudsaved");
+        PopupController.display(ScriptLocalization.success, ScriptLocalization.cloudsaved);
         PopupController.addButton(ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
     }
 

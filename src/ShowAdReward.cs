@@ -120,7 +120,7 @@ public class ShowAdReward : MonoBehaviour
         {
             if (PlayerPrefs.HasKey("RewardTicket_"))
             {
-                _rewardCooldownTime = DateTime.Parse(PlayerPrefs.GetString("RewardTicket_"));
+                _rewardCooldownTime = DateTime.Parse(PlayerPrefs.GetString("RewardTicket_"), System.Globalization.CultureInfo.InvariantCulture);
             }
             else
             {
@@ -134,7 +134,7 @@ public class ShowAdReward : MonoBehaviour
     public static void SetRewardCooldownTime(DateTime dateTime)
     {
         _rewardCooldownTime = dateTime;
-        PlayerPrefs.SetString("RewardTicket_", dateTime.ToString());
+        PlayerPrefs.SetString("RewardTicket_", dateTime.ToString(System.Globalization.CultureInfo.InvariantCulture));
     }
 
     public static void ResetRewardCooldownTime()

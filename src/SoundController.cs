@@ -151,7 +151,7 @@ public class SoundController : MonoBehaviour {
     }
 
     public void setCarEngineSound(int id) {
-        AudioClip clip = Resources.Load("Sounds/Car/[000001]engine_" + 10) as AudioClip;
+        AudioClip clip = Resources.Load("Sounds/Car/[000001]engine_" + id) as AudioClip;
         audioCarEngine.clip = clip;
     }
 

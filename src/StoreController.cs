@@ -231,28 +231,30 @@ public class StoreController : MonoBehaviour {
             if (Time.realtimeSinceStartup - timePaused > 4f) {
                 if (shouldCheckFacebookLike) {
                     shouldCheckFacebookLike = false;
-                    DataController.instance.offerFacebookCompleted = true;
-                    DataController.instance.addCoins(OnlineSettings.instance.settings.offerFacebookCoins);
 
-                    PopupController.display(ScriptLocalization.thankyou, "ScriptLocalization.coinsadded");
-                    PopupController.addButton(ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
+                    if (!DataController.instance.offerFacebookCompleted) {
+                        DataController.instance.offerFacebookCompleted = true;
+                        DataController.instance.addCoins(OnlineSettings.instance.settings.offerFacebookCoins);
+
+                        PopupController.display(ScriptLocalization.thankyou, ScriptLocalization.coinsadded);
+                        PopupController.addButton(ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
+                    }
                 }
 
                 if (shouldCheckRate) {
-                    if (DataController.instance.offerRateCompleted) {
-                        return;
-                    }
-
                     shouldCheckRate = false;
-                    DataController.instance.offerRateCompleted = true;
 
-                    if (!MenuController.instance.displayRateIcon()) {
-                        MenuController.instance.displayPlusOneIcon();
+                    if (!DataController.instance.offerRateCompleted) {
+                        DataController.instance.offerRateCompleted = true;
+
+                        if (!MenuController.instance.displayRateIcon()) {
+                            MenuController.instance.displayPlusOneIcon();
+                        }
+
+                        DataController.instance.addCoins(OnlineSettings.instance.settings.offerRateCoins);
+                        PopupController.display(ScriptLocalization.thankyou, ScriptLocalization.coinsadded);
+                        PopupController.addButton(ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
                     }
-
-                    DataController.instance.addCoins(OnlineSettings.instance.settings.offerRateCoins);
-                    PopupController.display("ScriptLocalization.thankyou", "ScriptLocalization.coinsadded");
-                    PopupController.addButton(ScriptLocalization.ok, null, PopupButtonColor.YELLOW);
                 }
 
                 if (shouldCheckGame1) {
@@ -291,7 +293,7 @@ public class StoreController : MonoBehaviour {
         GameOfferData gameOfferData = OnlineSettings.instance.settings.gameOffer1;
 
         offer.containerGO.SetActive(true);
-        offer.descriptionLabel.text = "ocalization.downloadgame.Repla";
+        offer.descriptionLabel.text = string.Format(ScriptLocalization.downloadgame, gameOfferData.name);
         offer.coinLabelGO.GetComponent<Text>().text = gameOfferData.coins.ToString("N0");
 
         StartCoroutine(downloadGameIcon(offer.gameIconTexture, gameOfferData.icon));
@@ -302,7 +304,7 @@ public class StoreController : MonoBehaviour {
         GameOfferData gameOfferData = OnlineSettings.instance.settings.gameOffer2;
 
         offer.containerGO.SetActive(true);
-        offer.descriptionLabel.text = "ScriptLocalization.downloadgame.Replace";
+        offer.descriptionLabel.text = string.Format(ScriptLocalization.downloadgame, gameOfferData.name);
         offer.coinLabelGO.GetComponent<Text>().text = gameOfferData.coins.ToString("N0");
 
         StartCoroutine(downloadGameIcon(offer.gameIconTexture, gameOfferData.icon));

@@ -76,6 +76,7 @@ public class Studio : MonoBehaviour {
         Destroy(rt);
 
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         File.WriteAllBytes(cars[current] + ".png", bytes);
     }
 }

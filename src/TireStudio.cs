@@ -44,8 +44,10 @@ public class TireStudio : MonoBehaviour {
 
         RenderTexture.active = null;
         Camera.main.targetTexture = null;
+        Destroy(rt);
 
         byte[] bytes = screenShot.EncodeToPNG();
+        Destroy(screenShot);
         File.WriteAllBytes("Assets/Resources/Tires/" + cars[current] + "/icon.png", bytes);
     }
 

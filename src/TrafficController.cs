@@ -46,7 +46,7 @@ public class TrafficController : MonoBehaviour {
         }
 
         float nearestCarZ = -1;
-        int nearestCarIndex = 0;
+        int nearestCarIndex = -1;
 
         float carZ = 0f;
         float carFront = 0f;
@@ -59,7 +59,7 @@ public class TrafficController : MonoBehaviour {
                 carBack = carZ - activeAI[i].halfLength;
 
                 if (beginPosition <= carFront && endPosition >= carBack) {
-                    if (nearestCarZ == -1 || carBack < nearestCarZ) {
+                    if (nearestCarIndex == -1 || carBack < nearestCarZ) {
                         nearestCarZ = carBack;
                         nearestCarIndex = i;
                     }
@@ -67,7 +67,7 @@ public class TrafficController : MonoBehaviour {
             }
         }
 
-        if (nearestCarZ >= 0) {
+        if (nearestCarIndex >= 0) {
             return activeAI[nearestCarIndex];
         }
 

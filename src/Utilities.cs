@@ -49,9 +49,8 @@ public class Utilities
 
 	public static int currentTimestamp
 	{
-		// Counts from DateTime.Now, the local clock, and the int cast drops the fractional
-		// seconds.
-		get { return (int)(DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds; }
+		// Counts from DateTime.UtcNow, and the int cast drops the fractional seconds.
+		get { return (int)(DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds; }
 	}
 
 	public static string md5(string strToEncrypt)

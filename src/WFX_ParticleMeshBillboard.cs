@@ -3,7 +3,7 @@
  * apply only to this renderer, and stores a copy of its original vertices. Before each camera
  * renders the object, every stored vertex is rotated by the camera's orientation and then by the
  * inverse of the object's rotation. The mesh therefore faces the camera whatever the object's own
- * rotation.
+ * rotation. The cloned mesh is destroyed with the object.
  */
 using UnityEngine;
 
@@ -39,5 +39,10 @@ public class WFX_ParticleMeshBillboard : MonoBehaviour
             }
             mesh.vertices = rvertices;
         }
+    }
+
+    void OnDestroy()
+    {
+        Destroy(mesh);
     }
 }

@@ -143,6 +143,7 @@ public class newAbCarMag : MonoBehaviour {
         if (cubewww.error != null)
         {
             Debug.LogError("Load Bundle Faile " + path + " Error Is " + cubewww.error);
+            cubewww.Dispose();
             yield break;
         }
         while (index > CarSelect.Instance.CarPrefab.Count + 1)
@@ -173,6 +174,7 @@ public class newAbCarMag : MonoBehaviour {
             GarageController.instance.displaySelectedCar();
         }
         cubewww.assetBundle.Unload(false);
+        cubewww.Dispose();
 
     }
     private static bool IsInsideABPath(string filePath)

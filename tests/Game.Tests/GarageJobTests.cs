@@ -104,6 +104,7 @@ namespace Game.Tests
             DataController.instance.setPlateForCar("Sedan", "SED 01");
             DataController.instance.lastSelectedCarIndex = 1;
             Restart();
+            ApplicationController.instance.cars[0].availableTires[0].folder = "lowpoly";
 
             Do("click MenuController buttonPlaynowClicked", "wait 1");
             CarController car = GarageController.instance.currentCar;
@@ -119,6 +120,7 @@ namespace Game.Tests
             Do("click GarageController buttonNextClicked");
             Assert.Equal("Hatchback", GarageController.instance.currentCar.model);
             Assert.Equal(Color.red, BodyColor());
+            Assert.Equal("tire0(Clone)", GarageController.instance.currentCar.tireContainers[3].GetChild(0).name);
             Do("click GarageController buttonPreviousClicked", "click GarageController buttonCancelClicked");
             Assert.Equal("Sedan", GarageController.instance.currentCar.model);
 
@@ -328,6 +330,14 @@ namespace Game.Tests
             Assert.Equal(200, texture.height);
             Assert.True(File.Exists(httpCached));
 
+            string twice = "file://" + Png("twice.png", 90, 60);
+            CacheFile(twice);
+            List<int> done = new List<int>();
+            AsyncImageDownload.Instance.downloadImage(twice, 10, (path, t, k) => done.Add(t.width));
+            AsyncImageDownload.Instance.downloadImage(twice, 11, (path, t, k) => done.Add(t.width));
+            Do("wait 0.2");
+            Assert.Equal(new[] { 90, 90 }, done);
+
             string tiny = "file://" + Png("tiny.png", 2, 2);
             string missing = "file://" + DataPath + "/missing.png";
             string[] notCached = { CacheFile(tiny), CacheFile(missing) };
@@ -367,6 +377,14 @@ namespace Game.Tests
             Assert.Contains("timeAttack/highScoreLabel: 560", shown);
             Do("click ModeSelectController buttonBackClicked");
             Assert.Equal(MenuState.LEVELSELECT, MenuController.menuState);
+
+            // A level whose bundle is gone from the device stays in the menu; the Restart below clears the error it logs.
+            File.Delete(BundleFolder + "mesa" + id + "3");
+            Do("click LevelItem1 buttonLevelClicked", "click ModeSelectController buttonModeClicked oneWay", "wait 1");
+            Assert.Equal("mainmenu", Engine.LoadedScene);
+            Assert.Contains(Engine.Log, l => l.StartsWith("Error") && l.Contains("Load Bundle Faile"));
+            Bundle("mesa" + id + "3");
+            Do("click ModeSelectController buttonBackClicked");
 
             Do("click LevelItem1 buttonLevelClicked", "click ModeSelectController buttonModeClicked timeAttack", "wait 2");
             Assert.Equal("game", Engine.LoadedScene);
@@ -418,6 +436,15 @@ namespace Game.Tests
             Do("wait 10");
             Assert.False(wheel.isBusy);
             Assert.Equal((9 + won.data.amount).ToString(), wheel.ticketCountLabel.text);
+
+            // The wheel's music, faded out by a result, starts again within the fade's second.
+            AudioSource music = MenuSoundController.instance.miniGameMusicSource;
+            MenuSoundController.stopMiniGameMusic(true);
+            Do("wait 0.5");
+            MenuSoundController.startMiniGameMusic();
+            Do("wait 1");
+            Assert.True(music.isPlaying);
+            Assert.Equal(DataController.instance.musicVolume, music.volume);
 
             Do("click MiniGameController buttonBackClicked");
             Assert.False(MiniGameController.isOpen);
@@ -475,7 +502,7 @@ namespace Game.Tests
             Do("click PassCodeController buttonEnterKeyClicked", "input keyInput 12345", "click PassCodeController buttonSubmitKeyClicked");
             Assert.True(PopupController.isOpen);
             Assert.Equal(ScriptLocalization.error, PopupController.instance.titleLabel.text);
-            Assert.Equal("ScriptLocalization.freecarlength", PopupController.instance.messageLabel.text);
+            Assert.Equal(ScriptLocalization.freecarlength, PopupController.instance.messageLabel.text);
             Assert.False(pass.forSelfKeyWait.activeSelf);
 
             Do("click popupButton0", "input keyInput QWE987", "click PassCodeController buttonSubmitKeyClicked");
@@ -554,6 +581,9 @@ namespace Game.Tests
             Assert.Equal("Baja" + id, ApplicationController.instance.cars[3].model);
             Assert.Equal(3, ReadExtraJson.getExtraDataVersion());
             Assert.Equal(first, PlayerPrefs.GetString("ExtDt"));
+            string later = null;
+            ReadExtraJson.initExtraData(data => later = data);
+            Assert.Equal(first, later);
         }
 
         [Fact]
@@ -600,6 +630,16 @@ namespace Game.Tests
             FramesUntil(() => picture("LevelItem1") != null);
             Assert.Equal(130, picture("LevelItem1").width);
             Assert.Contains("LevelItem0/Name: cityday", Show());
+
+            // Two items take the ninth level before its picture has loaded, and one of them goes back to the first.
+            LevelItem item1 = GameObject.Find("LevelItem1").GetComponent<LevelItem>(), item2 = GameObject.Find("LevelItem2").GetComponent<LevelItem>();
+            item1.UpdateState(9);
+            item2.UpdateState(9);
+            item1.UpdateState(1);
+            Do("wait 0.2");
+            Assert.Equal(130, picture("LevelItem1").width);
+            Assert.Equal(150, picture("LevelItem2").width);
+            item2.UpdateState(2);
 
             Do("drag levelScroll OnDrag -400 0");
             string shown = Show();
@@ -674,6 +714,12 @@ namespace Game.Tests
             Do("pause 6", "wait 0.1");
             Assert.Equal(3500, DataController.instance.coins);
             Assert.True(DataController.instance.offerFacebookCompleted);
+
+            // A done offer pressed again pays nothing, and keeps no other offer from paying.
+            Do("click " + PopupController.instance.activeButtons[0].gameObject.name, "click StoreController buttonOfferFacebookClicked", "wait 1.1", "pause 6", "wait 0.1");
+            Assert.Equal(3500, DataController.instance.coins);
+            Do("click StoreController buttonOfferRateClicked", "click StoreController downloadButton1Clicked", "pause 6", "wait 0.1");
+            Assert.Equal(5000, DataController.instance.coins);
         }
 
         [Fact]
@@ -686,9 +732,9 @@ namespace Game.Tests
             Assert.False(pass.forFriendKeyWait.activeSelf);
 
             Do("click PassCodeController buttonEnterKeyClicked", "input keyInput ABC123", "click PassCodeController buttonSubmitKeyClicked");
-            Assert.Equal("ScriptLocalization.freecaraskfriend", PopupController.instance.messageLabel.text);
+            Assert.Equal(ScriptLocalization.freecaraskfriend, PopupController.instance.messageLabel.text);
             Do("click popupButton0", "input keyInput ABC1234", "click PassCodeController buttonSubmitKeyClicked");
-            Assert.Equal("ScriptLocalization.freecarlength", PopupController.instance.messageLabel.text);
+            Assert.Equal(ScriptLocalization.freecarlength, PopupController.instance.messageLabel.text);
             Assert.False(pass.forSelfKeyWait.activeSelf);
 
             DataController.instance.codes = 3;

@@ -1,6 +1,7 @@
 // J40: the helpers that the game's code calls, through their own entry points.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using LitJsonX;
 using UnityEngine;
@@ -15,14 +16,15 @@ namespace Game.Tests
             public string playerName;
             public int bestScore;
             public bool premium;
+            public double topSpeed;
         }
 
         [Fact]
-        public void Md5GivesLowercaseHexDigestAndTimestampCountsLocalSeconds()
+        public void Md5GivesLowercaseHexDigestAndTimestampCountsUtcSeconds()
         {
             Assert.Equal("900150983cd24fb0d6963f7d28e17f72", Utilities.md5("abc"));
             Assert.Equal("d41d8cd98f00b204e9800998ecf8427e", Utilities.md5(string.Empty));
-            Assert.InRange((DateTime.Now - new DateTime(1970, 1, 1)).TotalSeconds - Utilities.currentTimestamp, 0, 2);
+            Assert.InRange((DateTime.UtcNow - new DateTime(1970, 1, 1)).TotalSeconds - Utilities.currentTimestamp, 0, 2);
         }
 
         [Fact]
@@ -89,6 +91,17 @@ namespace Game.Tests
             Assert.Equal(42, profile.bestScore);
             Assert.True(profile.premium);
             Assert.Equal(7, RJsonMapper.ToObject<Profile>("{\"best_score\": 7}").bestScore);
+
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(212.5, PyJsonMapper.ToObject<Profile>("{\"top_speed\": 212.5}").topSpeed);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

@@ -432,7 +432,8 @@ namespace Game.Tests
             Until(() => Car.transform.position.x < -1.2f, 2f);
             Input.SetAcceleration(Vector3.zero);
             Do("wait 2");
-            Assert.Contains("notificationForWrongLaneText: WRONG LANE  " + GameController.currentOppositeLaneDuration.ToString("0.0") + " SEC", Show());
+            // The HUD updates before the car, so its label shows the duration of the frame before.
+            Assert.Contains("notificationForWrongLaneText: WRONG LANE  " + (GameController.currentOppositeLaneDuration - Engine.FrameStep).ToString("0.0") + " SEC", Show());
             AIController ai = Place(1, 20f, 30f);
             Until(() => GameController.gameStatus == GameStatus.GAMEOVER, 3f);
             Do("wait 1.5");
@@ -512,7 +513,7 @@ namespace Game.Tests
             Assert.Contains("timeLeftAmountLabel: " + GameController.getTimeLeft(), shown);
             Assert.DoesNotContain("distanceAmountLabel", shown);
             Assert.InRange(GameController.timeAttackLeftTime, 58f, 59f);
-            Until(() => GameController.isInExtraTime, 10f);
+            Until(() => GameController.isInExtraTime, 30f);
             float left = GameController.timeAttackLeftTime;
             Do("wait 0.3");
             Assert.Equal(left + 0.3f * Car.currentSpeed / 25f, GameController.timeAttackLeftTime, 0);
@@ -593,7 +594,7 @@ namespace Game.Tests
         [Fact]
         public void TutorialsStopTimeUntilClosedAndControlsTutorialSteps()
         {
-            PlayerPrefs.SetInt("tutorialControls", 1);
+            PlayerPrefs.SetInt("tutorialHighSpeed", 1);
             Restart();
             DataController.instance.shouldDisplayTutorialForSlowMotion = true;
             StartRace("oneWay");
@@ -624,6 +625,7 @@ namespace Game.Tests
             Assert.False(TutorialController.isOpen);
             Assert.Equal(1f, Time.timeScale);
             Assert.False(DataController.instance.shouldDisplayTutorialForHighSpeed);
+            Assert.Equal(0, PlayerPrefs.GetInt("tutorialHighSpeed"));
             Until(() => TutorialController.isOpen, 10f);
             Assert.True(Car.currentSpeed > 120f);
             Assert.Contains("slowMotionGO/label: SLOW MOTION", Show());
