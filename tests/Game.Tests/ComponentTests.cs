@@ -1,4 +1,4 @@
-// J37 studios, J38 effects, J39 scene components: each added to a scene as a scene file would hold it.
+// The studios, effects and scene components: each added to a scene as a scene file would hold it.
 using System;
 using System.IO;
 using System.Linq;

@@ -1,5 +1,5 @@
-// J6 Garage, J7 Plate, J8 Garage camera, J9 Share, J11 Extra data, J12 Level list, J13 Image cache,
-// J14 Mode select, J29 Prize wheel, J30 Store, J32 Pass code; then the rules that they rest on.
+// The garage, plate, garage camera, share, extra data, level list, image cache, mode select, prize
+// wheel, store and pass code; then the rules that they rest on.
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -1,4 +1,4 @@
-// J40: the helpers that the game's code calls, through their own entry points.
+// The helpers that the game's code calls, through their own entry points.
 using System;
 using System.Collections.Generic;
 using System.Globalization;

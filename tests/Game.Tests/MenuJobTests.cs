@@ -1,5 +1,5 @@
-// J1-J5, J10, J28, J31, J33-J36: the start, saved progress, online settings, startup actions, the
-// main menu's screens and buttons, daily bonus, settings, starter pack, popups, coins and cloud snapshot.
+// The start, saved progress, online settings, startup actions, the main menu's screens and buttons,
+// daily bonus, settings, starter pack, popups, coins and cloud snapshot.
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-// J15-J27: the race - start, driving, traffic, near passes, collisions, game over, the pause menu,
+// The race: start, driving, traffic, near passes, collisions, game over, the pause menu,
 // time attack, free ride, slow motion, tutorials, level tiles, camera and sound.
 using System;
 using System.Collections.Generic;
