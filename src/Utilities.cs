@@ -12,7 +12,7 @@ public class Utilities
 {
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
 	{
-		GameObject go = (GameObject)MonoBehaviour.Instantiate(prefab);
+		GameObject go = MonoBehaviour.Instantiate(prefab);
 
 		// If parent is null, the clone is returned without being parented or reset.
 		if (go != null && parent != null)
@@ -28,21 +28,21 @@ public class Utilities
 
 	public static int calculateDeviceQualityLevel()
 	{
-		// Each of the seven checks adds one point, so val runs from 0 to 7. For example, 4 cores,
+		// Each of the seven checks adds one point, so score runs from 0 to 7. For example, 4 cores,
 		// shader level 30, 512 MB graphics memory, a 1280-wide screen and 2048 MB of RAM score 6,
 		// which gives tier 2; a score of 3 to 5 gives tier 1.
-		int val = 0;
+		int score = 0;
 
-		if (SystemInfo.processorCount >= 4) val++;
-		if (SystemInfo.graphicsShaderLevel >= 30) val++;
-		if (SystemInfo.graphicsMemorySize > 256) val++;
-		if (Screen.width >= 1280) val++;
-		if (Screen.width >= 1920) val++;
-		if (SystemInfo.systemMemorySize > 512) val++;
-		if (SystemInfo.systemMemorySize > 1024) val++;
+		if (SystemInfo.processorCount >= 4) score++;
+		if (SystemInfo.graphicsShaderLevel >= 30) score++;
+		if (SystemInfo.graphicsMemorySize > 256) score++;
+		if (Screen.width >= 1280) score++;
+		if (Screen.width >= 1920) score++;
+		if (SystemInfo.systemMemorySize > 512) score++;
+		if (SystemInfo.systemMemorySize > 1024) score++;
 
-		if (val > 5) return 2;
-		if (val > 2) return 1;
+		if (score > 5) return 2;
+		if (score > 2) return 1;
 
 		return 0;
 	}
