@@ -81,8 +81,7 @@ namespace LitJsonX
                     }
                 }
             }
-            var save = Regex.Replace(sb.ToString(), @",(?=[]}]|\Z)", string.Empty);
-            return save;
+            return Regex.Replace(sb.ToString(), @",(?=[]}]|\Z)", string.Empty);
         }
 
 
