@@ -799,8 +799,7 @@ public class DataController : MonoBehaviour
     {
         get
         {
-                const int new_value =2;
-            return new_value;
+            return 2;
         }
 
         set
