@@ -1228,12 +1228,12 @@ public class DataController : MonoBehaviour
     public static ABLevelItemState GetLoadState(string levelid)
     {
         if (PlayerPrefs.HasKey (levelab + levelid)) {
-            int v = PlayerPrefs.GetInt (levelab + levelid);
-            if (v == 0) {
+            int storedState = PlayerPrefs.GetInt (levelab + levelid);
+            if (storedState == (int)ABLevelItemState.CanPlay) {
                 return ABLevelItemState.CanPlay;
-            } else if (v == 1) {
+            } else if (storedState == (int)ABLevelItemState.NeedLoad) {
                 return ABLevelItemState.NeedLoad;
-            } else if (v == 2) {
+            } else if (storedState == (int)ABLevelItemState.NeedRelease) {
                 return ABLevelItemState.NeedRelease;
             } else {
                 return ABLevelItemState.NeedUpdate;
