@@ -47,46 +47,46 @@ public class LevelController : MonoBehaviour
         {
             return this.getUsableTileWithType(lastTile.tileType);
         }
-        LevelTile nextTilewithTypes = this.getNextTilewithTypes(lastTile.nextTileTypes);
-        if (nextTilewithTypes == null)
+        LevelTile nextTile = this.getNextTilewithTypes(lastTile.nextTileTypes);
+        if (nextTile == null)
         {
-            nextTilewithTypes = this.getUsableTileWithType(lastTile.tileType);
+            nextTile = this.getUsableTileWithType(lastTile.tileType);
         }
-        this.totalRepeatCount = UnityEngine.Random.Range(nextTilewithTypes.minRepeat, nextTilewithTypes.maxRepeat + 1);
+        this.totalRepeatCount = UnityEngine.Random.Range(nextTile.minRepeat, nextTile.maxRepeat + 1);
         this.currentRepeatCount = 0;
-        return nextTilewithTypes;
+        return nextTile;
     }
 
     private LevelTile getNextTilewithTypes(int[] tileTypes)
     {
         for (int i = 0; i < tileTypes.Length; i++)
         {
-            int num2 = tileTypes[i];
+            int swapped = tileTypes[i];
             int index = UnityEngine.Random.Range(i, tileTypes.Length);
             tileTypes[i] = tileTypes[index];
-            tileTypes[index] = num2;
+            tileTypes[index] = swapped;
         }
-        foreach (int num3 in tileTypes)
+        foreach (int tileType in tileTypes)
         {
-            foreach (LevelTile tile3 in this.usableTiles)
+            foreach (LevelTile tile in this.usableTiles)
             {
-                if (tile3.tileType == num3)
+                if (tile.tileType == tileType)
                 {
-                    return tile3;
+                    return tile;
                 }
             }
         }
-        foreach (LevelTile tile4 in this.activeTiles)
+        foreach (LevelTile tile in this.activeTiles)
         {
-            foreach (int num5 in tileTypes)
+            foreach (int tileType in tileTypes)
             {
-                if (tile4.tileType == num5)
+                if (tile.tileType == tileType)
                 {
-                    GameObject obj2 = UnityEngine.Object.Instantiate<GameObject>(tile4.gameObject);
-                    obj2.name = tile4.name;
-                    obj2.transform.SetParent(base.transform, false);
-                    this.usableTiles.Add(obj2.GetComponent<LevelTile>());
-                    return obj2.GetComponent<LevelTile>();
+                    GameObject clone = UnityEngine.Object.Instantiate<GameObject>(tile.gameObject);
+                    clone.name = tile.name;
+                    clone.transform.SetParent(base.transform, false);
+                    this.usableTiles.Add(clone.GetComponent<LevelTile>());
+                    return clone.GetComponent<LevelTile>();
                 }
             }
         }
@@ -102,15 +102,15 @@ public class LevelController : MonoBehaviour
                 return tile;
             }
         }
-        foreach (LevelTile tile2 in this.activeTiles)
+        foreach (LevelTile tile in this.activeTiles)
         {
-            if (tile2.tileType == tileType)
+            if (tile.tileType == tileType)
             {
-                GameObject obj2 = UnityEngine.Object.Instantiate<GameObject>(tile2.gameObject);
-                obj2.name = tile2.name;
-                obj2.transform.SetParent(base.transform, false);
-                this.usableTiles.Add(obj2.GetComponent<LevelTile>());
-                return obj2.GetComponent<LevelTile>();
+                GameObject clone = UnityEngine.Object.Instantiate<GameObject>(tile.gameObject);
+                clone.name = tile.name;
+                clone.transform.SetParent(base.transform, false);
+                this.usableTiles.Add(clone.GetComponent<LevelTile>());
+                return clone.GetComponent<LevelTile>();
             }
         }
         return null;
@@ -118,21 +118,19 @@ public class LevelController : MonoBehaviour
 
     private void prepareNewTile()
     {
-        float currentZEnd;
         LevelTile tile = this.getNextTile();
         this.currentRepeatCount++;
         this.usableTiles.Remove(tile);
         if (this.activeTiles.Count > 0)
         {
-            currentZEnd = this.activeTiles[this.activeTiles.Count - 1].tileLength + this.currentZEnd;
+            this.currentZEnd = this.activeTiles[this.activeTiles.Count - 1].tileLength + this.currentZEnd;
         }
         else
         {
-            currentZEnd = -20f;
+            this.currentZEnd = -20f;
         }
-        this.currentZEnd = currentZEnd;
         this.activeTiles.Add(tile);
-        tile.transform.position = new Vector3(0f, -0.01f, currentZEnd);
+        tile.transform.position = new Vector3(0f, -0.01f, this.currentZEnd);
     }
 
     public void resetLevel()
@@ -142,9 +140,9 @@ public class LevelController : MonoBehaviour
             this.usableTiles.Add(tile);
         }
         this.activeTiles.Clear();
-        foreach (LevelTile tile2 in this.usableTiles)
+        foreach (LevelTile tile in this.usableTiles)
         {
-            tile2.transform.position = new Vector3(0f, -0.01f, -2000f);
+            tile.transform.position = new Vector3(0f, -0.01f, -2000f);
         }
         this.currentZEnd = 0f;
     }
@@ -168,28 +166,27 @@ public class LevelController : MonoBehaviour
             LightmapSettings.lightmaps = lightmapData;
         }
         this._carTransform = CarController.instance.transform;
-        List<LevelTile> list = new List<LevelTile>();
-        LevelTile[] componentsInChildren = base.GetComponentsInChildren<LevelTile>();
-        foreach (LevelTile tile in componentsInChildren)
+        List<LevelTile> clones = new List<LevelTile>();
+        foreach (LevelTile tile in base.GetComponentsInChildren<LevelTile>())
         {
             this.usableTiles.Add(tile);
         }
-        foreach (LevelTile tile2 in this.usableTiles)
+        foreach (LevelTile tile in this.usableTiles)
         {
-            int index = Mathf.Max(tile2.maxRepeat, 2);
-            for (int j = 0; j < index; j++)
+            int copies = Mathf.Max(tile.maxRepeat, 2);
+            for (int j = 0; j < copies; j++)
             {
-                GameObject obj2 = UnityEngine.Object.Instantiate<GameObject>(tile2.gameObject);
-                obj2.name = tile2.name;
-                obj2.transform.SetParent(base.transform, false);
-                list.Add(obj2.GetComponent<LevelTile>());
+                GameObject clone = UnityEngine.Object.Instantiate<GameObject>(tile.gameObject);
+                clone.name = tile.name;
+                clone.transform.SetParent(base.transform, false);
+                clones.Add(clone.GetComponent<LevelTile>());
 
-                Debug.Log("obj2NGUI_pos=" + obj2.transform.localPosition);
+                Debug.Log("obj2NGUI_pos=" + clone.transform.localPosition);
             }
         }
-        foreach (LevelTile tile4 in list)
+        foreach (LevelTile tile in clones)
         {
-            this.usableTiles.Add(tile4);
+            this.usableTiles.Add(tile);
         }
         this.resetLevel();
     }
