@@ -14,7 +14,7 @@ public class LevelTile : MonoBehaviour
     {
         if (this.tileGround != null)
         {
-            this.tileLength = Mathf.Max((float)(((this.tileGround.sharedMesh.bounds.size.z * this.tileGround.transform.localScale.z) * base.transform.localScale.z)), (float)(((this.tileGround.sharedMesh.bounds.size.x * this.tileGround.transform.localScale.x) * base.transform.localScale.x))) - 0.1f;
+            this.tileLength = Mathf.Max(((this.tileGround.sharedMesh.bounds.size.z * this.tileGround.transform.localScale.z) * base.transform.localScale.z), ((this.tileGround.sharedMesh.bounds.size.x * this.tileGround.transform.localScale.x) * base.transform.localScale.x)) - 0.1f;
         }
     }
 }
