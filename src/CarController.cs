@@ -515,7 +515,7 @@ public class CarController : MonoBehaviour {
 		muzzleParticleSystems = new ParticleSystem[muzzleContainers.Length];
 		for(int i = 0; i < muzzleContainers.Length; i++) {
 			Transform muzzleContainer = muzzleContainers[i];
-			GameObject muzzleGameObject = Instantiate(muzzlePrefab) as GameObject;
+			GameObject muzzleGameObject = Instantiate(muzzlePrefab);
 			muzzleGameObject.transform.parent = muzzleContainer;
 			muzzleGameObject.transform.localPosition = Vector3.zero;
 			muzzleParticleSystems[i] = muzzleGameObject.GetComponent<ParticleSystem>();
@@ -531,19 +531,19 @@ public class CarController : MonoBehaviour {
 	}
 
 	private void prepareSkids() {
-		foreach(Transform transform in tireContainers) {
-			if(transform.name.Contains("back_left")) {
-				GameObject skidLeftClone = Instantiate(skidMark) as GameObject;
+		foreach(Transform tireContainer in tireContainers) {
+			if(tireContainer.name.Contains("back_left")) {
+				GameObject skidLeftClone = Instantiate(skidMark);
 				skidLeftClone.transform.parent = carTransform;
-				skidLeftClone.transform.position = new Vector3(transform.position.x, 0.02f, transform.position.z - 0.2f);
+				skidLeftClone.transform.position = new Vector3(tireContainer.position.x, 0.02f, tireContainer.position.z - 0.2f);
 				skidLeftTrail = skidLeftClone.GetComponent<TrailRenderer>();
 				
 				skidLeftSmoke = skidLeftClone.GetComponent<ParticleSystem>();
 			}
-			if(transform.name.Contains("back_right")) {
-				GameObject skidRightClone = Instantiate(skidMark) as GameObject;
+			if(tireContainer.name.Contains("back_right")) {
+				GameObject skidRightClone = Instantiate(skidMark);
 				skidRightClone.transform.parent = carTransform;
-				skidRightClone.transform.position = new Vector3(transform.position.x, 0.02f, transform.position.z - 0.2f);
+				skidRightClone.transform.position = new Vector3(tireContainer.position.x, 0.02f, tireContainer.position.z - 0.2f);
 				skidRightTrail = skidRightClone.GetComponent<TrailRenderer>();
 				
 				skidRightSmoke = skidRightClone.GetComponent<ParticleSystem>();
@@ -653,7 +653,7 @@ public class CarController : MonoBehaviour {
 			for(int j = tireContainer.childCount - 1; j >= 0; j--) {
 				Destroy(tireContainer.GetChild(j).gameObject);
 			}
-			GameObject newModel = (GameObject)Instantiate(CarSelect.Instance.Tiers_Prefab[int.Parse(tire.folder)]);
+			GameObject newModel = Instantiate(CarSelect.Instance.Tiers_Prefab[int.Parse(tire.folder)]);
 			tires[i] = newModel.transform;
 			newModel.transform.parent = tireContainer;
 			newModel.transform.localScale = (tireContainer.position.y / (0.625996f * transform.localScale.y)) * 2 * Vector3.one;
