@@ -183,7 +183,7 @@ public class GameController : MonoBehaviour {
 
     public static int getFinalNearPassCoins()
     {
-        return (int)(finalNearPassCount * 20);
+        return finalNearPassCount * 20;
     }
 
     public static float getFinalScore()
