@@ -285,7 +285,7 @@ public class GameOverController : MonoBehaviour
 		if (coinAnimationStartTime < Time.time && coinAnimationEndTime > Time.time)
 		{
 			scoreCoinsLabel.text = "+" + Mathf.Lerp(0f, scoreCoins, (Time.time - (coinAnimationStartTime)) / 0.4f).ToString("0");
-			distanceCoinsLabel.text = "+" + Mathf.Lerp(0f, (float)distanceCoins, (Time.time - (coinAnimationStartTime + 0.1f)) / 0.5f).ToString("0");
+			distanceCoinsLabel.text = "+" + Mathf.Lerp(0f, distanceCoins, (Time.time - (coinAnimationStartTime + 0.1f)) / 0.5f).ToString("0");
 			nearpassCoinsLabel.text = "+" + Mathf.Lerp(0f, nearpassCoins, (Time.time - (coinAnimationStartTime + 0.3f)) / 0.5f).ToString("0");
 			highspeedCoinsLabel.text = "+" + Mathf.Lerp(0f, highspeedCoins, (Time.time - (coinAnimationStartTime + 0.5f)) / 0.5f).ToString("0");
 			wronglaneCoinsLabel.text = "+" + Mathf.Lerp(0f, wronglaneCoins, (Time.time - (coinAnimationStartTime + 0.7f)) / 0.5f).ToString("0");
