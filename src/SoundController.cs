@@ -151,8 +151,7 @@ public class SoundController : MonoBehaviour {
     }
 
     public void setCarEngineSound(int id) {
-        AudioClip clip = Resources.Load("Sounds/Car/[000001]engine_" + id) as AudioClip;
-        audioCarEngine.clip = clip;
+        audioCarEngine.clip = Resources.Load("Sounds/Car/[000001]engine_" + id) as AudioClip;
     }
 
     public void setCarEngineSoundPitch(float pitch) {
@@ -175,21 +174,21 @@ public class SoundController : MonoBehaviour {
         GameObject audioPoolGO = new GameObject();
         audioPoolGO.name = "AudioPool";
         audioList = new Dictionary<AudioType, AudioPool>();
-        foreach (AudioPool pool in pool) {
-            pool.length = pool.clips.Length;
-            pool.sources = new AudioSource[pool.length];
-            for(int i = 0; i < pool.length; i++) {
-                AudioClip clip = pool.clips[i];
+        foreach (AudioPool audioPool in pool) {
+            audioPool.length = audioPool.clips.Length;
+            audioPool.sources = new AudioSource[audioPool.length];
+            for(int i = 0; i < audioPool.length; i++) {
+                AudioClip clip = audioPool.clips[i];
                 GameObject poolObject = new GameObject();
                 poolObject.name = clip.name;
                 poolObject.transform.parent = audioPoolGO.transform;
                 poolObject.AddComponent<AudioSource>();
                 poolObject.GetComponent<AudioSource>().clip = clip;
-                pool.sources[i] = poolObject.GetComponent<AudioSource>();
-                pool.sources[i].spatialBlend = 0f;
+                audioPool.sources[i] = poolObject.GetComponent<AudioSource>();
+                audioPool.sources[i].spatialBlend = 0f;
             }
 
-            audioList[pool.type] = pool;
+            audioList[audioPool.type] = audioPool;
         }
 
         sfxVolumeChanged(DataController.instance.sfxVolume);
