@@ -137,11 +137,11 @@ public class DailyBonusController : MonoBehaviour {
 
             bonus.dayLabel.text = string.Format(ScriptLocalization.day, i);
 
-            string g = string.Empty;
+            string giftText = string.Empty;
             if (realbonus.tickets > 0) {
-                g += string.Format(ScriptLocalization.bonus_ticket, realbonus.tickets);
+                giftText += string.Format(ScriptLocalization.bonus_ticket, realbonus.tickets);
                 if (realbonus.tickets > 1) {
-                    g += "S";
+                    giftText += "S";
                     bonus.giftTicketMultiple.SetActive(true);
                     bonus.giftTicketSmall.SetActive(false);
                     bonus.giftTicketBig.SetActive(false);
@@ -175,7 +175,7 @@ public class DailyBonusController : MonoBehaviour {
                     bonus.giftCoinBig.SetActive(false);
                 }
 
-                g += string.Format("\n<color=\"#ffd800\">" + ScriptLocalization.bonus_coin + "</color>", realbonus.coins.ToString("N0"));
+                giftText += string.Format("\n<color=\"#ffd800\">" + ScriptLocalization.bonus_coin + "</color>", realbonus.coins.ToString("N0"));
             }
             else
             {
@@ -183,7 +183,7 @@ public class DailyBonusController : MonoBehaviour {
                 bonus.giftCoinBig.SetActive(false);
             }
 
-            bonus.giftLabel.text = g;
+            bonus.giftLabel.text = giftText;
 
             if (i == nextBonusDayNumber && canClaim) {
                 bonus.claimButtonGO.SetActive(true);
