@@ -55,9 +55,9 @@ public class MenuController : MonoBehaviour {
     }
     
 
-    public void PlayAnimation( bool istrue)
+    public void PlayAnimation( bool play)
     {
-        if (istrue)
+        if (play)
         {
             freerewardGo.GetComponent<Animation>().Play();
         }
@@ -227,9 +227,9 @@ public class MenuController : MonoBehaviour {
 
 	public bool checkIfReviewShouldBeAsked () {
 		int launchCount = DataController.instance.launchCount;
-		List<int> list = new List<int> { 3, 7, 10, 15, 20, 30, 40, 50 };
+		List<int> reviewLaunchCounts = new List<int> { 3, 7, 10, 15, 20, 30, 40, 50 };
 
-		if (didAskForReview == false && list.IndexOf(launchCount) >= 0 && DataController.instance.offerRateCompleted == false) {
+		if (didAskForReview == false && reviewLaunchCounts.IndexOf(launchCount) >= 0 && DataController.instance.offerRateCompleted == false) {
 			startupActions.Add(new StartupActions(askForReview));
             return true;
 		}
