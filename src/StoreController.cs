@@ -154,11 +154,11 @@ public class StoreController : MonoBehaviour {
 
     public void ChooseTagClick(string type)
     {
-        PayType _paytype = (PayType)Enum.Parse(typeof(PayType), type);
+        PayType chosenType = (PayType)Enum.Parse(typeof(PayType), type);
        
-        if (paytype != _paytype)
+        if (paytype != chosenType)
         {
-            paytype = _paytype;
+            paytype = chosenType;
 
             UpdateStoreContent();
         }
