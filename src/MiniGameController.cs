@@ -163,16 +163,16 @@ public class MiniGameController : MonoBehaviour {
 
         // A Fisher–Yates shuffle of the child pieces, so when several pieces share a prize, a
         // random one becomes the target.
-        MiniGamePiece[] pieces = GetComponentsInChildren<MiniGamePiece>();
-        for (int i = 0; i < pieces.Length; i++) { // swap them
-            int index = Random.Range(i, pieces.Length);
-            MiniGamePiece temp = pieces[i];
-            pieces[i] = pieces[index];
-            pieces[index] = temp;
+        MiniGamePiece[] childPieces = GetComponentsInChildren<MiniGamePiece>();
+        for (int i = 0; i < childPieces.Length; i++) { // swap them
+            int index = Random.Range(i, childPieces.Length);
+            MiniGamePiece temp = childPieces[i];
+            childPieces[i] = childPieces[index];
+            childPieces[index] = temp;
         }
 
-        for (int i = 0; i < pieces.Length; i++) {
-            MiniGamePiece piece = pieces[i];
+        for (int i = 0; i < childPieces.Length; i++) {
+            MiniGamePiece piece = childPieces[i];
             if (piece.data.type == wonPieceData.type && piece.data.amount == wonPieceData.amount) {
                 return piece;
             }
