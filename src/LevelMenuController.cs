@@ -67,8 +67,8 @@ public class LevelMenuController : MonoBehaviour
         {
             if (i < 8)
             {
-                Transform temp = LevelPanelList.Find("LevelItem" + i.ToString());
-                temp.GetComponent<LevelItem>().UpdateState(i);
+                Transform item = LevelPanelList.Find("LevelItem" + i.ToString());
+                item.GetComponent<LevelItem>().UpdateState(i);
             }
             else
             {
@@ -88,11 +88,11 @@ public class LevelMenuController : MonoBehaviour
     public void ParseAB_SceneJsonData(string extraData)
     {
         JSONObject wholeJsonData = new JSONObject(extraData);
-        List<JSONObject> cars = wholeJsonData["scenes"].list;
+        List<JSONObject> scenes = wholeJsonData["scenes"].list;
         int i = 0;
-        int j = 0;
-        JSONObject extraCarInfo = null;
-        newAbCarMag.Instance.ExtraSceneNum = cars.Count;
+        int sceneCount = 0;
+        JSONObject sceneInfo = null;
+        newAbCarMag.Instance.ExtraSceneNum = scenes.Count;
 
         if (newAbCarMag.Instance.levels == null)
         {
@@ -100,19 +100,19 @@ public class LevelMenuController : MonoBehaviour
             newAbCarMag.Instance.levels.Add(new LevelData());
         }
 
-        for (i = 0, j = cars.Count; i < j; i++)
+        for (i = 0, sceneCount = scenes.Count; i < sceneCount; i++)
         {
             if (newAbCarMag.Instance.levels.Count < i + 2)
                 newAbCarMag.Instance.levels.Add(new LevelData());
-            extraCarInfo = cars[i];
+            sceneInfo = scenes[i];
 
 
 
 
-            newAbCarMag.Instance.levels[i + 1].sceneBg = extraCarInfo["SceneBg"].str.Replace("\\", string.Empty);
-            newAbCarMag.Instance.levels[i + 1].Subpkg = extraCarInfo["SubPackage"].str;
-            newAbCarMag.Instance.levels[i + 1].id = extraCarInfo["SceneName"].str;
-            newAbCarMag.Instance.levels[i + 1].SubVersion = extraCarInfo["Subversion"].str;
+            newAbCarMag.Instance.levels[i + 1].sceneBg = sceneInfo["SceneBg"].str.Replace("\\", string.Empty);
+            newAbCarMag.Instance.levels[i + 1].Subpkg = sceneInfo["SubPackage"].str;
+            newAbCarMag.Instance.levels[i + 1].id = sceneInfo["SceneName"].str;
+            newAbCarMag.Instance.levels[i + 1].SubVersion = sceneInfo["Subversion"].str;
 
             SetLevelScenState(newAbCarMag.Instance.levels[i + 1], i + 1);
         }
@@ -136,8 +136,8 @@ public class LevelMenuController : MonoBehaviour
             }
             else
             {
-                bool isExit = IsOpenednotherApp(level.id.ToLower() + level.SubVersion.ToLower());
-                if (!isExit)
+                bool isOpened = IsOpenednotherApp(level.id.ToLower() + level.SubVersion.ToLower());
+                if (!isOpened)
                     DataController.SaveLoadState(level.id, ABLevelItemState.NeedRelease);
                 else
                 {
@@ -191,14 +191,14 @@ public class LevelMenuController : MonoBehaviour
     {
 
         string path = "file://" + SD_card_ABPath + (level.id.ToLower() + level.SubVersion.ToLower());
-        WWW cubewww = WWW.LoadFromCacheOrDownload(path, 0);
-        yield return cubewww;
-        if (cubewww.error != null)
+        WWW bundleWww = WWW.LoadFromCacheOrDownload(path, 0);
+        yield return bundleWww;
+        if (bundleWww.error != null)
         {
-            Debug.LogError("Load Bundle Faile " + path + " Error Is " + cubewww.error);
+            Debug.LogError("Load Bundle Faile " + path + " Error Is " + bundleWww.error);
             yield break;
         }
-        cubewww.assetBundle.Unload(false);
+        bundleWww.assetBundle.Unload(false);
 
     }
 
