@@ -119,11 +119,11 @@ public class LevelItem : MonoBehaviour
     }
 
     public void UpdateLoadState(int index) {
-        string name = newAbCarMag.Instance.levels [index].id;
-        ABLevelItemState state = DataController.GetLoadState (name);
+        string levelId = newAbCarMag.Instance.levels [index].id;
+        ABLevelItemState state = DataController.GetLoadState (levelId);
         if (state == ABLevelItemState.Error || state == ABLevelItemState.NeedLoad) {
             if (state != ABLevelItemState.NeedLoad) {
-                DataController.SaveLoadState (name, ABLevelItemState.NeedLoad);
+                DataController.SaveLoadState (levelId, ABLevelItemState.NeedLoad);
             }
             Download.SetActive (true);
         } else if (state == ABLevelItemState.NeedRelease) {
@@ -138,8 +138,8 @@ public class LevelItem : MonoBehaviour
         if (state == ABLevelItemState.NeedUpdate || state == ABLevelItemState.NeedLoad) {
             string cid = RiseSdk.Instance.GetConfig (1);
             string agentid = RiseSdk.Instance.GetConfig (10);
-            string Subpkg = newAbCarMag.Instance.levels [levelidex].Subpkg + "&referrer=utm_source%3DFrom_" + cid + "_" + agentid;
-            RiseSdk.Instance.GetApp (Subpkg);
+            string subpkgWithReferrer = newAbCarMag.Instance.levels [levelidex].Subpkg + "&referrer=utm_source%3DFrom_" + cid + "_" + agentid;
+            RiseSdk.Instance.GetApp (subpkgWithReferrer);
             StartCoroutine ("freshitem");
         } else if (state == ABLevelItemState.NeedRelease) {
             RiseSdk.Instance.LaunchApp (newAbCarMag.Instance.levels [levelidex].Subpkg);
