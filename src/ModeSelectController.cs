@@ -22,10 +22,10 @@ public class ModeSelectController : MonoBehaviour {
         LevelMenuController.instance.display();
     }
 
-    public void buttonModeClicked(GameObject gameObject) {
+    public void buttonModeClicked(GameObject modeButton) {
         MenuSoundController.instance.playFromPool(AudioType.UI_CLICK);
 
-        GameModeData data = getGameModeDataByGameObject(gameObject);
+        GameModeData data = getGameModeDataByGameObject(modeButton);
         ApplicationController.gameType = data.gameType;
         ApplicationController.laneType = data.laneType;
 
@@ -43,14 +43,14 @@ public class ModeSelectController : MonoBehaviour {
 
             // Version 0 is passed as the cache version, and the coroutine yields until the load
             // completes.
-            WWW cubewww = WWW.LoadFromCacheOrDownload(path, 0);
-            yield return cubewww;
-            if (cubewww.error != null)
+            WWW bundleWww = WWW.LoadFromCacheOrDownload(path, 0);
+            yield return bundleWww;
+            if (bundleWww.error != null)
             {
-                Debug.LogError("Load Bundle Faile " + path + " Error Is " + cubewww.error);
+                Debug.LogError("Load Bundle Faile " + path + " Error Is " + bundleWww.error);
                 yield break;
             }
-            ApplicationController.instance.Sceneab = cubewww.assetBundle;
+            ApplicationController.instance.Sceneab = bundleWww.assetBundle;
         }
         LoadingController.display();
         MenuSoundController.stopMenuMusic();
