@@ -138,12 +138,12 @@ public class newAbCarMag : MonoBehaviour {
             yield break;
         }
         string path = "file://" + SD_card_ABPath + carname.ToLower();
-        WWW cubewww = WWW.LoadFromCacheOrDownload(path, 0);
-        yield return cubewww;
-        if (cubewww.error != null)
+        WWW bundleWww = WWW.LoadFromCacheOrDownload(path, 0);
+        yield return bundleWww;
+        if (bundleWww.error != null)
         {
-            Debug.LogError("Load Bundle Faile " + path + " Error Is " + cubewww.error);
-            cubewww.Dispose();
+            Debug.LogError("Load Bundle Faile " + path + " Error Is " + bundleWww.error);
+            bundleWww.Dispose();
             yield break;
         }
         while (index > CarSelect.Instance.CarPrefab.Count + 1)
@@ -152,11 +152,11 @@ public class newAbCarMag : MonoBehaviour {
         }
         if (index == CarSelect.Instance.CarPrefab.Count + 1)
         {
-            CarSelect.Instance.CarPrefab.Add(cubewww.assetBundle.LoadAsset(carname) as GameObject);
+            CarSelect.Instance.CarPrefab.Add(bundleWww.assetBundle.LoadAsset(carname) as GameObject);
         }
         else
         {
-            CarSelect.Instance.CarPrefab[index - 1] = cubewww.assetBundle.LoadAsset(carname) as GameObject;
+            CarSelect.Instance.CarPrefab[index - 1] = bundleWww.assetBundle.LoadAsset(carname) as GameObject;
         }
         
         if (ApplicationController.instance.cars[index - 1].IsDownded==false)
@@ -173,8 +173,8 @@ public class newAbCarMag : MonoBehaviour {
             GarageController.instance.currentCarIndex = DataController.instance.lastSelectedCarIndex;
             GarageController.instance.displaySelectedCar();
         }
-        cubewww.assetBundle.Unload(false);
-        cubewww.Dispose();
+        bundleWww.assetBundle.Unload(false);
+        bundleWww.Dispose();
 
     }
     private static bool IsInsideABPath(string filePath)
