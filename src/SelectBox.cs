@@ -77,26 +77,26 @@ public class SelectBox : MonoBehaviour, IPointerClickHandler
 			listItem = transform.Find("list/contents/item").gameObject;
 			listItem.SetActive(false);
 			
-			foreach (string animal in options)
+			foreach (string optionValue in options)
 			{
 				GameObject selectBoxOption = Instantiate(listItem);
 				
 				if (localizationPrefix.Equals(string.Empty))
 				{
-					selectBoxOption.GetComponent<Text>().text = animal;
+					selectBoxOption.GetComponent<Text>().text = optionValue;
 				}
 				else
 				{
-					selectBoxOption.GetComponent<Text>().text = animal;
+					selectBoxOption.GetComponent<Text>().text = optionValue;
 				}
 				
 				selectBoxOption.transform.SetParent(listContents, false);
 				selectBoxOption.GetComponent<SelectBoxOption>().parentSelectBox = this;
-				selectBoxOption.GetComponent<SelectBoxOption>().value = animal;
+				selectBoxOption.GetComponent<SelectBoxOption>().value = optionValue;
 
 				// The option that matches the starting value becomes current, so picking it again
 				// later raises no event.
-				if (animal == value)
+				if (optionValue == value)
 					currentOption = selectBoxOption.GetComponent<SelectBoxOption>();
 
                 selectBoxOption.SetActive(true);
