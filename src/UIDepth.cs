@@ -23,10 +23,10 @@ public class UIDepth : MonoBehaviour
 		}
 		else
 		{
-			Renderer[] particles = GetComponentsInChildren<Renderer>();
-			foreach (Renderer pm in particles)
+			Renderer[] childRenderers = GetComponentsInChildren<Renderer>();
+			foreach (Renderer childRenderer in childRenderers)
 			{
-				pm.sortingOrder = order;
+				childRenderer.sortingOrder = order;
 			}
 		}
 	}
