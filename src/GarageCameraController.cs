@@ -167,9 +167,9 @@ public class GarageCameraController : MonoBehaviour
 			{
 				if (Input.touchCount == 0 && Input.GetMouseButton(0))
 				{
-					Vector3 pos = Input.mousePosition - lastMousePos;
-					cursorVelocity.x += pos.x * cursorSpeed.x * 0.2f;
-					cursorVelocity.y -= pos.y * cursorSpeed.y * 0.2f;
+					Vector3 mouseDelta = Input.mousePosition - lastMousePos;
+					cursorVelocity.x += mouseDelta.x * cursorSpeed.x * 0.2f;
+					cursorVelocity.y -= mouseDelta.y * cursorSpeed.y * 0.2f;
 				}
 				if (Input.touchCount == 1)
 				{
