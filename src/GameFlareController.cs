@@ -12,7 +12,7 @@ public class GameFlareController : MonoBehaviour
 	{
 		for (int i = 0; i < flares.Length; i++)
 		{
-			GameObject flareGO = Instantiate(flarePrefab) as GameObject;
+			GameObject flareGO = Instantiate(flarePrefab);
 			flares[i].flare = flareGO.transform;
 			flareGO.transform.parent = flares[i].container;
 		}
