@@ -32,7 +32,7 @@ public class Studio : MonoBehaviour {
             Destroy(carGO);
         }
 
-        carGO = Instantiate(Resources.Load("Cars/" + cars[current]) as GameObject) as GameObject;
+        carGO = Instantiate(Resources.Load("Cars/" + cars[current]) as GameObject);
 
         CarController carController = carGO.GetComponent<CarController>();
 

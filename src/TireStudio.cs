@@ -21,7 +21,7 @@ public class TireStudio : MonoBehaviour {
             Destroy(carGO);
         }
 
-        carGO = Instantiate(Resources.Load("Tires/" + cars[current] + "/model") as GameObject) as GameObject;
+        carGO = Instantiate(Resources.Load("Tires/" + cars[current] + "/model") as GameObject);
         carGO.transform.parent = GameObject.Find("carPos").transform;
         carGO.transform.localPosition = Vector3.zero;
         carGO.transform.localEulerAngles = Vector3.zero;
