@@ -163,7 +163,7 @@ public class GameController : MonoBehaviour {
 
     public static int getFinalDistanceCoins()
     {
-        return (int)(finalDistance * nearPassScore);
+        return (int)(finalDistance * 100);
     }
 
     public static string getFinalHighSpeed()
@@ -594,7 +594,7 @@ public class GameController : MonoBehaviour {
         }
         
       
-        if (willDisplayTutorialForHighSpeed && CarController.instance.currentSpeed > nearPassScore)
+        if (willDisplayTutorialForHighSpeed && CarController.instance.currentSpeed > 100)
         {
            willDisplayTutorialForHighSpeed = false;
             Time.timeScale = 0;
@@ -610,7 +610,7 @@ public class GameController : MonoBehaviour {
         
         if (ApplicationController.gameType != GameType.FREE_RIDE && gameStatus == GameStatus.INGAME)
         {
-            if(carController.currentSpeed >= nearPassScore)
+            if(carController.currentSpeed >= 100)
             {
                 currentHighSpeedDuration += Time.deltaTime;
             }
