@@ -444,7 +444,7 @@ public class MiniGameController : MonoBehaviour {
     // Update is called once per frame
     void Update() {
         // All input and animation pause while the ticket popup is open.
-        if (!isslider)
+        if (!isTicketPopupOpen)
         {
             if (isOpen)
             {
@@ -570,7 +570,7 @@ public class MiniGameController : MonoBehaviour {
     /// <summary>
     /// True while the ticket popup's container is active.
     /// </summary>
-    public bool isslider
+    public bool isTicketPopupOpen
     {
         get
         {
