@@ -335,13 +335,6 @@ public class MenuController : MonoBehaviour {
 		float startTime = Time.time;
 		float duration = 0.3f;
 		float endTime = startTime + duration;
-		float lerpTime;
-		
-		float startX = 200;
-		float endX = 0;
-		
-		float startAlpha = 0f;
-		float endAlpha = 1f;
 
         while (Time.time < endTime) {
 			yield return new WaitForEndOfFrame();
@@ -402,13 +395,6 @@ public class MenuController : MonoBehaviour {
         float startTime = Time.time;
 		float duration = 0.3f;
 		float endTime = startTime + duration;
-		float lerpTime;
-		
-		float startX = 0;
-		float endX = 200;
-		
-		float startAlpha = 1f;
-		float endAlpha = 0f;
 
         while (Time.time < endTime) {
             yield return new WaitForEndOfFrame();
