@@ -320,7 +320,6 @@ public class DataController : MonoBehaviour
         
         set
         {
-            int change_coin = _coins - value;
             this._coins = value;
             PlayerPrefs.SetInt("coins", this._coins);
 
