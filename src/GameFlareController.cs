@@ -38,7 +38,6 @@ public class GameFlareController : MonoBehaviour
 					continue;
 				}
 				
-				float angleDifference = Quaternion.Angle(flares[i].container.rotation, Camera.main.transform.rotation);
 				Vector3 direction = Camera.main.transform.position - flares[i].container.position;
 				flares[i].flare.position = flares[i].container.position + (direction.normalized * 0.45f);
 				flares[i].flare.eulerAngles = new Vector3(Camera.main.transform.eulerAngles.x, Camera.main.transform.eulerAngles.y, -Camera.main.transform.eulerAngles.z);
